@@ -271,7 +271,7 @@ public class Bullet : MonoBehaviour {
 	/// <summary>
 	/// The bScore and bCool arguments are not read.
 	/// </summary>
-	public void Boom(bool bScore, bool bCool)
+	public void Boom(bool bScore = false, bool bCool = false)
 	{
 		if (m_effect != null)
 		{

@@ -522,7 +522,7 @@ public class ChapterManager : MonoBehaviour {
 					float fMove = Mathf.Abs(transSpawnEnemy.position.x - playManager.m_player.transform.position.x) - 11.2f;
 					
 					if(nextEnemy.monType != MON_TYPE.RangeNormal)
-						playManager.BookTutorial(Time.timeSinceLevelLoad + (fMove / fSpeed), ENEMY_TYPE.Monster, (int)nextEnemy.monType);
+						playManager.BookTutorial(Time.timeSinceLevelLoad + (fMove / fSpeed), ENEMY_TYPE.MONSTER, (int)nextEnemy.monType);
 
 					MyProfile.g_data.listShowMon.Add(nextEnemy.monType);
 				}

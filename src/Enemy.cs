@@ -756,7 +756,7 @@ public class Enemy : MonoBehaviour {
 			// from repeating.
 			if(!Defines.MyProfile.g_data.bTuto8)
 			{
-				Defines.MyProfile.g_manager.StartTutorial(index:8);
+				Defines.MyProfile.g_manager.StartTutorial(nId:8);
 				Defines.MyProfile.g_data.bTuto8 = true;
 			}
 			
@@ -871,7 +871,7 @@ public class Enemy : MonoBehaviour {
 		{
 			if(!Defines.MyProfile.g_data.bTuto8)
 			{
-				Defines.MyProfile.g_manager.StartTutorial(index:8);
+				Defines.MyProfile.g_manager.StartTutorial(nId:8);
 				Defines.MyProfile.g_data.bTuto8 = true;
 			}
 			

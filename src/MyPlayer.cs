@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using SmoothMoves;
 
 /// <summary>
 /// Drives the player hero: constant forward run, shield, high/mid/low attacks, dashes, jumps,

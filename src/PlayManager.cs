@@ -684,7 +684,7 @@ public class PlayManager : MonoBehaviour
         }
     }
 
-    public void ShowDN(Vector2 vPos, float fDmg, Defines.NotifierType nType, Defines.NotifierCate nCate, bool bHighlight)
+    public void ShowDN(Vector2 vPos, float fDmg, Defines.NotifierType nType, Defines.NotifierCate nCate, bool bHighlight = false)
     {
         switch (nType)
         {
@@ -708,7 +708,7 @@ public class PlayManager : MonoBehaviour
         }
     }
 
-    public void ShowDN(Vector2 vPos, string str, Defines.NotifierType nType, Defines.NotifierCate nCate, bool bHighlight)
+    public void ShowDN(Vector2 vPos, string str, Defines.NotifierType nType, Defines.NotifierCate nCate, bool bHighlight = false)
     {
         switch (nType)
         {

@@ -403,12 +403,12 @@ namespace Defines
 		public static Dictionary<string, string[]> mDictionary = new Dictionary<string, string[]>();
 
         /// <summary>
-        /// Always rounds to 2 decimals, half away from zero; iDigits is never used. For example
-        /// 1.235 becomes 1.24 and -1.235 becomes -1.24.
+        /// Rounds to iDigits decimals (a whole number by default), half away from zero. For example
+        /// 1.235 with 2 digits becomes 1.24 and -1.235 becomes -1.24.
         /// </summary>
-        public static float ToHalfAdjust(float dValue, int iDigits)
+        public static float ToHalfAdjust(float dValue, int iDigits = 0)
         {
-            double f = Math.Pow(10, 2);
+            double f = Math.Pow(10, iDigits);
             double x = dValue;
 
             if (x > 0.0)
@@ -417,11 +417,11 @@ namespace Defines
                 return (float)(Math.Ceiling(x * f - 0.5) / f);
         }
         /// <summary>
-        /// Double version with the same fixed 2-decimal rounding. iDigits is ignored here too.
+        /// Double version with the same rounding to iDigits decimals.
         /// </summary>
         public static double ToHalfAdjust(double dValue, int iDigits)
         {
-            double dCoef = System.Math.Pow(10, 2);
+            double dCoef = System.Math.Pow(10, iDigits);
 
             return dValue > 0 ?
                         System.Math.Floor((dValue * dCoef) + 0.5) / dCoef :
