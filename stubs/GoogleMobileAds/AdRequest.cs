@@ -1,0 +1,24 @@
+// Stand-in for the Google Mobile Ads request, its builder, the banner size and position.
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest
+	{
+		AdRequest() { }
+
+		public class Builder
+		{
+			public AdRequest Build() { return new AdRequest(); }
+		}
+	}
+
+	public class AdSize
+	{
+		public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
+
+		readonly string m_strName;
+		AdSize(string name) { m_strName = name; }
+		public override string ToString() { return m_strName; }
+	}
+
+	public enum AdPosition { Top, Bottom }
+}
