@@ -17,7 +17,14 @@ public abstract class GameTest : IDisposable
 	{
 		Directory.CreateDirectory(strDataPath);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", strDataPath);
-		typeof(Defines.MyProfile).TypeInitializer.Invoke(null, null);
+		Defines.MyProfile.g_data = new Defines.PlayData();
+		Defines.MyProfile.bLite = true;
+		Defines.MyProfile.bNaver = false;
+		Defines.MyProfile.bEndless = false;
+		Defines.MyProfile.nScore = 0;
+		Defines.MyProfile.nPlayChapter = 0;
+		Defines.MyProfile.BgmMgr = new Defines.BgmManager();
+		GooglePlayGames.PlayGamesPlatform.Instance.Reset();
 		Time.timeScale = 1f;
 		Console.SetOut(output);
 	}

@@ -46,6 +46,7 @@ namespace UnityEngine
 		/// <summary>Takes effect at the end of the frame.</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj) Engine.Destroy(obj, t); }
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 	}
 
 	public class GameObject : Object

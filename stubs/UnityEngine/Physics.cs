@@ -17,6 +17,7 @@ namespace UnityEngine
 		public float mass = 1f;
 		public bool isKinematic;
 		public bool fixedAngle;
+		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		internal Vector2 m_vForce;
 		internal float m_fTorque;
 		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
