@@ -19,9 +19,12 @@ public static partial class Host
 		switch (n)
 		{
 			case 0: BuildOpening(); break;
-			default: Console.WriteLine("scene " + n + " is not built yet"); break;
+			case 1: BuildMenu(); break;
+			case 2: BuildStage(); break;
 		}
 	}
+	static partial void BuildMenu();
+	static partial void BuildStage();
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
