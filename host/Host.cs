@@ -106,7 +106,7 @@ public static partial class Host
 				list.Add("panel " + go.name + ": " + (go.activeInHierarchy ? "shown" : "hidden"));
 			if (!go.activeInHierarchy) continue;
 			UILabel label = go.GetComponent<UILabel>();
-			if (label != null) list.Add("label " + go.name + ": " + label.text + ColorName(label.color) + (label.alpha < 1 ? " alpha " + Num(label.alpha) : ""));
+			if (label != null) list.Add("label " + go.name + ": " + label.text + ColorName(new Color(label.color.r, label.color.g, label.color.b)) + (label.alpha < 1 ? " alpha " + Num(label.alpha) : ""));
 			UISprite sprite = go.GetComponent<UISprite>();
 			if (sprite != null) list.Add("sprite " + go.name + ": " + (string.IsNullOrEmpty(sprite.spriteName) ? "" : sprite.spriteName + " ") + "alpha " + Num(sprite.alpha));
 			UITexture tex = go.GetComponent<UITexture>();

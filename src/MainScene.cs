@@ -65,6 +65,7 @@ public class MainScene : MonoBehaviour
 	private int nLastTalk;
 
 	private int nRewardGold;
+	private int nReportedScore;
 
 	private bool bFirstBgmSet = false;
 	private bool bFirstSfxSet = false;
@@ -271,6 +272,7 @@ public class MainScene : MonoBehaviour
 				GooglePlayGames.PlayGamesPlatform.Instance.ReportScore(Defines.MyProfile.nScore, strLeaderBoard, (bool success) => {
 					if (success) 
 					{
+						nReportedScore = Defines.MyProfile.nScore;
 						Invoke( "ShowScore", 1.0f );
 						
 						//이 스코어가 하이스코어보다 높은 경우, 하이스코어에 저장.
@@ -907,9 +909,9 @@ public class MainScene : MonoBehaviour
 
 	public void ShowTalk()
 	{
-		if( nLastTalk > 10 )
+		if( nLastTalk >= 10 )
 		{
-			// The key is "CHAT" plus the id of the last hint; ids above 10 (11, 12) have two
+			// The key is "CHAT" plus the id of the last hint; ids from 10 (10, 11, 12) have two
 			// digits, so two characters are cut, otherwise one. Awake seeds "CHAT0" so the first
 			// call has a digit to remove.
 			sbChatName.Remove ( 4, 2 ) ;
@@ -972,7 +974,7 @@ public class MainScene : MonoBehaviour
 
 		// nLastTalk must still hold the previous id here; it is overwritten only after the old
 		// digits are trimmed.
-		if( nLastTalk > 10 )
+		if( nLastTalk >= 10 )
 		{
 			sbChatName.Remove ( 4, 2 ) ;
 		}
@@ -1150,6 +1152,7 @@ public class MainScene : MonoBehaviour
 			Defines.MyProfile.g_data.bTutorial = true;
 			textTutorial.text = "Off";
 		}
+		Defines.MyProfile.Save();
 	}
 
 	public void ShowNotice( string str )
@@ -1187,7 +1190,7 @@ public class MainScene : MonoBehaviour
 	
 	void ShowScore()
 	{
-		ShowNotice ( Localization.Get ( "NoticeScore" ) + Defines.MyProfile.nScore.ToString() );
+		ShowNotice ( Localization.Get ( "NoticeScore" ) + nReportedScore.ToString() );
 	}
 
 	void UnlockA1()

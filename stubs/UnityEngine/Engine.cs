@@ -122,14 +122,16 @@ namespace UnityEngine
 
 		// ---- messages by name ----
 		static Dictionary<string, MethodInfo> s_dicMethod = new Dictionary<string, MethodInfo>();
-		static MethodInfo FindMethod(Type type, string name)
+		/// <summary>The method of that name with nArgs parameters (Invoke and argless messages take the
+		/// one without), else the other overload of at most one.</summary>
+		static MethodInfo FindMethod(Type type, string name, int nArgs)
 		{
-			string key = type.FullName + "." + name;
+			string key = type.FullName + "." + name + "/" + nArgs;
 			MethodInfo mi;
 			if (s_dicMethod.TryGetValue(key, out mi)) return mi;
 			for (Type t = type; t != null && mi == null; t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name && m.GetParameters().Length <= 1) { mi = m; if (m.GetParameters().Length == 1) break; }
+					if (m.Name == name && m.GetParameters().Length <= 1) { mi = m; if (m.GetParameters().Length == nArgs) break; }
 			s_dicMethod[key] = mi;
 			return mi;
 		}
@@ -138,7 +140,7 @@ namespace UnityEngine
 		/// printed, as the engine logs it, and the game goes on.</summary>
 		public static object Call(Component c, string name, object[] args)
 		{
-			MethodInfo mi = FindMethod(c.GetType(), name);
+			MethodInfo mi = FindMethod(c.GetType(), name, args == null ? 0 : 1);
 			if (mi == null) return null;
 			object[] a = mi.GetParameters().Length == 0 ? null : (args ?? new object[] { null });
 			try { return mi.Invoke(c, a); }
