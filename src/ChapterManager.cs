@@ -218,7 +218,8 @@ public class ChapterManager : MonoBehaviour {
 
 	void Update () 
 	{
-		if(playManager.bEnd || playManager.bTutorial)
+		// Past the last chapter (the win) nothing more comes: no bonus time or notice over CLEAR.
+		if(playManager.bEnd || playManager.bTutorial || nCurChapter >= listChapter.Count)
 			return;
 
 		#region ChangeColor

@@ -689,7 +689,7 @@ public class MyPlayer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// nJump counts ground contacts that have been left, so a jump is only allowed while it is 0.
+	/// nJump counts ground contacts left less those made, so a jump is only allowed on the ground.
 	/// </summary>
 	public void OnJump() {
 		if(bLockState) {
@@ -996,7 +996,8 @@ public class MyPlayer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaving the ground adds to nJump. It is not reset in the code shown here.
+	/// Leaving the ground adds to nJump and touching it takes one off (OnCollisionEnter2D), so it is
+	/// 0 again on landing, and also after running onto the next ground piece (its Enter comes first).
 	/// </summary>
 	void OnCollisionExit2D(Collision2D coll) {
 		if(coll.collider.tag == "Ground") {
@@ -1026,6 +1027,8 @@ public class MyPlayer : MonoBehaviour {
 				Defines.MyProfile.g_manager.DoDmg(w.GetDmg());
 				Defines.MyProfile.gSoundManager.PlaySound(Defines.EFFECT.e_unarmed_crash);
 			}
+		} else if (coll.collider.tag == "Ground") {
+			nJump--;
 		}
 	}
 }

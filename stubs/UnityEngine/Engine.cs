@@ -18,13 +18,16 @@ namespace UnityEngine
 
 		static List<GameObject> s_listObj = new List<GameObject>();
 		static int s_nOrder, s_nBuilding, s_nPendingLevel = -1;
-		internal static float s_fTime, s_fRealTime, s_fLevelLoad, s_fFixedAcc, s_fTimeScale = 1f, s_fDelta;
+		// The clocks add up in double, as the engine's do: a float stops counting 1/60 × 0.001 (a tutorial's
+		// pause) once past 512 s of play.
+		internal static double s_fTime, s_fRealTime, s_fLevelLoad;
+		internal static float s_fFixedAcc, s_fTimeScale = 1f, s_fDelta;
 		internal static int s_nFrame;
 
-		class Inv { public MonoBehaviour mb; public string name; public float at, repeat; }
+		class Inv { public MonoBehaviour mb; public string name; public double at; public float repeat; }
 		static List<Inv> s_listInv = new List<Inv>();
 		static List<Coroutine> s_listRoutine = new List<Coroutine>();
-		class Doomed { public Object obj; public float at; }
+		class Doomed { public Object obj; public double at; }
 		static List<Doomed> s_listDoomed = new List<Doomed>();
 
 		/// <summary>Every live object of the scene, in build order.</summary>

@@ -211,7 +211,7 @@ namespace UnityEngine
 		internal MonoBehaviour m_owner;
 		internal bool m_bDone;
 		internal Coroutine m_waitFor;
-		internal float m_fResumeAt;
+		internal double m_fResumeAt;
 	}
 	public class YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction

@@ -9,10 +9,10 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time { get { return Engine.s_fTime; } }
+		public static float time { get { return (float)Engine.s_fTime; } }
 		public static float deltaTime { get { return Engine.s_fDelta; } }
-		public static float timeSinceLevelLoad { get { return Engine.s_fTime - Engine.s_fLevelLoad; } }
-		public static float realtimeSinceStartup { get { return Engine.s_fRealTime; } }
+		public static float timeSinceLevelLoad { get { return (float)(Engine.s_fTime - Engine.s_fLevelLoad); } }
+		public static float realtimeSinceStartup { get { return (float)Engine.s_fRealTime; } }
 		public static float timeScale { get { return Engine.s_fTimeScale; } set { Engine.s_fTimeScale = value; } }
 		public static float fixedDeltaTime { get { return 0.02f; } set { } }
 		public static int frameCount { get { return Engine.s_nFrame; } }
