@@ -119,10 +119,14 @@ public class PlayTests : GameTest
 	{
 		MyProfile.g_data.bBonusSB = true;
 		MyProfile.bEndless = true;
-		Stage(0, 2);
+		Stage(5, 2);	// a chapter with armour: the target finder marks the open parts
 		Run("press Stop", "wait 0.3");
 		Enemy e = Bring(MON_TYPE.MeleePower, 2.2f, 1);
 		BodyPart armoured = new[] { e.headPart, e.bodyPart, e.underPart }.Single(p => p.bArmor);
+		Run("wait 0.05");
+		string[] arrMark = { "Top", "Mid", "Low" };
+		for (int i = 0; i < 3; i++)
+			Assert.Contains(Host.Screen(), l => l == "sprite target" + arrMark[i] + ": Target alpha 0" == (i == (int)armoured.partType) && l.StartsWith("sprite target" + arrMark[i]));
 		Run(armoured.partType == BodyPart.BODY_PART.Head ? "click AtkUp" : "click AtkMid", "wait 0.3");
 		Assert.Equal(e.fMaxHp - 50f, e.fCurHp);
 		// Life steal from the item the shield takes: a fifth of the damage back, as a heal number.
