@@ -44,6 +44,8 @@ namespace UnityEngine
 			s_listInv.Clear();
 			s_listRoutine.Clear();
 			s_listDoomed.Clear();
+			s_fFixedAcc = 0f;
+			Physics2D.s_dicContact.Clear();
 			s_nPendingLevel = -1;
 			nLevel = n;
 			s_fLevelLoad = s_fTime;

@@ -93,8 +93,8 @@ namespace UnityEngine
 	{
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		static HashSet<int> s_setIgnore = new HashSet<int>();
-		class Pair { public Collider2D a, b; }
-		static Dictionary<long, Pair> s_dicContact = new Dictionary<long, Pair>();
+		internal class Pair { public Collider2D a, b; }
+		internal static Dictionary<long, Pair> s_dicContact = new Dictionary<long, Pair>();
 		const float fSkin = 0.02f;
 
 		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
