@@ -87,7 +87,7 @@ public static partial class Host
 		ui.transform.position = new Vector3(0, -1000, 0);
 		pm.m_UICam = Add<Camera>("UICam", ui);
 		pm.m_UICam.orthographicSize = 1f;
-		GameObject goHpPanel = Obj("HpPanel", ui);
+		Obj("HpPanel", ui);	// each enemy's HP bar and level label, and each bomb's countdown, go here
 		pm.textScore = Label("textScore", ui, "0");
 		pm.textDist = Label("textDist", ui, "0");
 		pm.textTotalDist = Label("textTotalDist", ui, "0");
@@ -220,7 +220,7 @@ public static partial class Host
 		Box(pm.pet, 0.6f, 0.6f, 0, 0, true, "Untagged", "Player");
 		Follower pet = pm.pet.GetComponent<Follower>();
 		pet.fDamage = 10f;
-		pet.fShotSpeed = 5f;
+		pet.fShotSpeed = 10f;
 
 		// Projectiles: the enemies' on EBullet, the hero's and the pet's shots on PBullet.
 		GameObject arrow = BulletPf("Arrow", BULLET_TYPE.Arrow, 16f, 0.3f, 8f, 0.8f, 0.12f);
@@ -228,8 +228,8 @@ public static partial class Host
 		BulletPf("Dagger", BULLET_TYPE.Dagger, 10f, 0f, 6f, 0.6f, 0.2f);
 		BulletPf("SpeedDagger", BULLET_TYPE.SpeedDagger, 20f, 0f, 6f, 0.6f, 0.2f);
 		BulletPf("Axe", BULLET_TYPE.Axe, 9f, 0.5f, 12f, 0.6f, 0.6f);
-		Bullet bomb = BulletPf("TimeBomb", BULLET_TYPE.TimeBomb, 4f, 0.4f, 20f, 0.6f, 0.6f).GetComponent<Bullet>();
-		bomb.bBoomAtGround = false;	// it lands and rolls until its fuse is out
+		Bullet bomb = BulletPf("TimeBomb", BULLET_TYPE.TimeBomb, 3f, 0.4f, 20f, 0.6f, 0.6f).GetComponent<Bullet>();
+		bomb.bBoomAtGround = false;	// thrown high, it lands by the hero about when its fuse is out
 		bomb.fExplodeMinTime = 2f;
 		bomb.fExplodeMaxTime = 3f;
 		bomb.fExplodeRange = 4f;
@@ -239,7 +239,8 @@ public static partial class Host
 		trap.m_child.GetComponent<Rigidbody2D>().isKinematic = true;
 		trap.m_child.GetComponent<BoxCollider2D>().isTrigger = true;
 		player.projPf = BulletPf("HeroShot", BULLET_TYPE.Arrow, 14f, 0f, 0f, 0.6f, 0.2f, "PBullet");
-		pet.projPf = BulletPf("PetShot", BULLET_TYPE.Arrow, 14f, 0f, 0f, 0.4f, 0.2f, "PBullet");
+		// The pet's shots fall to the ground some 7 ahead: it helps against what comes close.
+		pet.projPf = BulletPf("PetShot", BULLET_TYPE.Arrow, 14f, 1f, 0f, 0.4f, 0.2f, "PBullet");
 
 		// Enemies: hp, hp a level, damage, body damage, speed, gold, attack range, shoot delay.
 		EnemyPf(MON_TYPE.MeleeNormal, 120, 20, 10, 10, 0, 10, 5, 0, null);
@@ -300,9 +301,9 @@ public static partial class Host
 			Chapter(7, 3, 0, "RangeNormal", 1, 0.2f, 0f, "MeleeNormal 2 RangeNormal 1", "Dagger 2 Arrow 1"),
 			Chapter(8, 3, 0, "MeleePower", 2, 0.2f, 0f, "MeleeNormal 2 RangeNormal 1 MeleePower 1", "Dagger 2 Arrow 1 Axe 1"),
 			Chapter(8, 3, 0, "MeleeDash", 2, 0.25f, 0.1f, "MeleeNormal 2 RangeNormal 1 MeleePower 1 MeleeDash 1", "Dagger 2 Arrow 1 Axe 1"),
-			Chapter(9, 3, 0, "RangeFly", 3, 0.25f, 0.1f, "MeleeNormal 2 RangeNormal 1 MeleePower 1 MeleeDash 1 RangeFly 1", "Dagger 2 Arrow 1 Axe 1 TimeBomb 1"),
-			Chapter(9, 3, 1, "MeleeFly", 3, 0.3f, 0.15f, "MeleeNormal 3 RangeNormal 1 MeleePower 1 MeleeDash 1 RangeFly 1 MeleeFly 1", "Dagger 3 Arrow 1 Axe 1 TimeBomb 1"),
-			Chapter(10, 3, 1, "ShieldFix", 4, 0.3f, 0.15f, "MeleeNormal 3 RangeNormal 1 MeleePower 1 MeleeDash 1 RangeFly 1 MeleeFly 1 ShieldFix 1", t),
+			Chapter(9, 3, 0, "RangeFly", 3, 0.25f, 0.1f, "MeleeNormal 2 RangeNormal 1 MeleePower 1 MeleeDash 1 RangeFly 1", "Dagger 2 Arrow 1 Axe 1 TimeBomb 2"),
+			Chapter(9, 3, 1, "MeleeFly", 3, 0.3f, 0.15f, "MeleeNormal 3 RangeNormal 1 MeleePower 1 MeleeDash 1 RangeFly 1 MeleeFly 1", "Dagger 2 Arrow 1 Axe 1 TimeBomb 2"),
+			Chapter(10, 3, 1, "ShieldFix", 4, 0.3f, 0.15f, "MeleeNormal 3 RangeNormal 1 MeleePower 1 MeleeDash 1 RangeFly 1 MeleeFly 1 ShieldFix 1", "Dagger 2 Arrow 1 Axe 1 TimeBomb 2 Trap 2"),
 			Chapter(10, 3, 1, "ShieldMove", 4, 0.3f, 0.2f, s, t),
 			Chapter(10, 3, 1, "", 5, 0.3f, 0.2f, s, t),
 			Chapter(11, 3, 2, "", 5, 0.35f, 0.2f, s, t),
@@ -500,7 +501,7 @@ public static partial class Host
 		{
 			if (!go.activeInHierarchy) continue;
 			Enemy e = go.GetComponent<Enemy>();
-			if (e) list.Add("enemy " + go.name + ": hp " + Num(e.fCurHp) + "/" + Num(e.fMaxHp) + At(go.transform.position));
+			if (e) list.Add("enemy " + go.name + ": hp " + Num(e.fCurHp) + "/" + Num(e.fMaxHp) + At(go.transform.position) + Clip(go) + Armour(e));
 			Bullet b = go.GetComponent<Bullet>();
 			if (b) list.Add("projectile " + go.name + ":" + At(b.m_child.transform.position));
 			if (go.GetComponent<BonusObj>() || go.GetComponent<GoldBonus>())
@@ -512,4 +513,20 @@ public static partial class Host
 		}
 	}
 	static string At(Vector3 v) { return " x " + Num(v.x) + " y " + Num(v.y); }
+	/// <summary>The clip an enemy plays (aiming, attacking, moving...), from the names the scripts play.</summary>
+	static string Clip(GameObject go)
+	{
+		StrGlobal g = MyProfile.gStrGlobal;
+		BoneAnimation anim = go.GetComponent<BoneAnimation>();
+		tk2dSpriteAnimator anim2d = go.GetComponent<tk2dSpriteAnimator>();
+		foreach (string s in new[] { g.strAimHigh, g.strAimMid, g.strAimLow, g.strAtkHigh, g.strAtkMid, g.strAtkLow, g.strMove, g.strStand, g.strHit, g.strDie })
+			if (anim ? anim.IsPlaying(s) : anim2d.IsPlaying(s)) return " " + s;
+		return "";
+	}
+	static string Armour(Enemy e)
+	{
+		string s = "";
+		foreach (BodyPart part in new[] { e.headPart, e.bodyPart, e.underPart }) if (part && part.bArmor) s += " " + part.partType;
+		return s == "" ? "" : " armour" + s;
+	}
 }
