@@ -22,9 +22,8 @@ namespace UnityEngine
 		// pause) once past 512 s of play.
 		internal static double s_fTime, s_fRealTime, s_fLevelLoad;
 		internal static float s_fFixedAcc, s_fTimeScale = 1f, s_fDelta;
-		internal static int s_nFrame;
 
-		class Inv { public MonoBehaviour mb; public string name; public double at; public float repeat; }
+		class Inv { public MonoBehaviour mb; public string name; public double at; }
 		static List<Inv> s_listInv = new List<Inv>();
 		static List<Coroutine> s_listRoutine = new List<Coroutine>();
 		class Doomed { public Object obj; public double at; }
@@ -71,7 +70,6 @@ namespace UnityEngine
 			s_fDelta = fFrameTime * s_fTimeScale;
 			s_fTime += s_fDelta;
 			s_fRealTime += fFrameTime;
-			s_nFrame++;
 			foreach (MonoBehaviour mb in Live())
 				if (!mb.m_bStarted) { mb.m_bStarted = true; Call(mb, "Start", null); }
 			s_fFixedAcc += s_fDelta;
@@ -165,17 +163,13 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		internal static void Invoke(MonoBehaviour mb, string name, float delay, float repeat)
+		internal static void Invoke(MonoBehaviour mb, string name, float delay)
 		{
-			s_listInv.Add(new Inv { mb = mb, name = name, at = s_fTime + delay, repeat = repeat });
+			s_listInv.Add(new Inv { mb = mb, name = name, at = s_fTime + delay });
 		}
 		internal static void CancelInvoke(MonoBehaviour mb, string name)
 		{
 			s_listInv.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string name)
-		{
-			return s_listInv.Exists(i => i.mb == (object)mb && i.name == name);
 		}
 		static void RunInvokes()
 		{
@@ -186,7 +180,6 @@ namespace UnityEngine
 				if (!s_listInv.Contains(i)) continue;
 				s_listInv.Remove(i);
 				if (!i.mb) continue;
-				if (i.repeat >= 0) { i.at += Math.Max(i.repeat, 1e-3f); s_listInv.Add(i); }
 				Call(i.mb, i.name, null);
 			}
 		}

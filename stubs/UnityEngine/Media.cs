@@ -20,17 +20,14 @@ namespace UnityEngine
 			isPlaying = true;
 			Console.WriteLine(string.Format("sound {0} volume {1:0.##}", clip ? clip.name : "(none)", volume));
 		}
-		public void PlayOneShot(AudioClip c, float fVolume) { AudioClip old = clip; clip = c; volume = fVolume; Play(); clip = old; }
 		public void Stop() { isPlaying = false; }
 	}
 
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float aspect { get { return (Screen.width * rect.width) / (Screen.height * rect.height); } }
-		public static Camera main { get { foreach (GameObject go in Engine.Objects) if (go.activeInHierarchy && go.tag == "MainCamera" && go.camera) return go.camera; return null; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
@@ -56,18 +53,15 @@ namespace UnityEngine
 
 	public class Shader : Object { }
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class Material : Object
 	{
 		public Shader shader = new Shader();
 		public Color color = Color.white;
-		public Texture mainTexture;
 	}
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material material = new Material();
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class Mesh : Object

@@ -86,8 +86,6 @@ namespace UnityEngine
 			bool bNow = activeInHierarchy;
 			if (bWas != bNow) Engine.ActiveChanged(this, bNow);
 		}
-		public bool CompareTag(string t) { return tag == t; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
@@ -147,7 +145,6 @@ namespace UnityEngine
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 	}
 
 	public class Component : Object
@@ -162,17 +159,13 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() where T : class { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return m_gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : class { return m_gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool bIncludeInactive) where T : class { return m_gameObject.GetComponentsInChildren<T>(bIncludeInactive); }
 		public T GetComponentInParent<T>() where T : class { return m_gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return m_gameObject.tag == t; }
 		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 		public Rigidbody2D rigidbody2D { get { return m_gameObject.rigidbody2D; } }
 		public Collider2D collider2D { get { return m_gameObject.collider2D; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Camera camera { get { return m_gameObject.camera; } }
-		public AudioSource audio { get { return m_gameObject.audio; } }
 	}
 
 	public class Behaviour : Component
@@ -189,20 +182,15 @@ namespace UnityEngine
 					Engine.Call(this, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_bEnabled && m_gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Engine.Call(this, methodName, null)); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Coroutine
@@ -219,8 +207,6 @@ namespace UnityEngine
 		internal float m_fSeconds;
 		public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
 	}
-
-	public enum Space { Self, World }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -247,9 +233,6 @@ namespace UnityEngine
 			bool bNow = m_gameObject.activeInHierarchy;
 			if (bWas != bNow) Engine.ActiveChanged(m_gameObject, bNow);
 		}
-		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-		public int childCount { get { return m_listChild.Count; } }
-		public Transform GetChild(int index) { return m_listChild[index]; }
 		public IEnumerator GetEnumerator() { return m_listChild.ToArray().GetEnumerator(); }
 		/// <summary>A child by name, or a path a/b below this transform.</summary>
 		public Transform Find(string name)
@@ -264,13 +247,10 @@ namespace UnityEngine
 			}
 			return cur;
 		}
-		public Transform FindChild(string name) { return Find(name); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
 		public Vector3 localPosition { get { return m_vLocalPos; } set { m_vLocalPos = value; } }
 		public Quaternion localRotation { get { return m_qLocalRot; } set { m_qLocalRot = value; } }
 		public Vector3 localScale { get { return m_vLocalScale; } set { m_vLocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_qLocalRot.eulerAngles; } set { m_qLocalRot = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -295,17 +275,7 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
 		}
-		public void Translate(Vector3 v) { Translate(v, Space.Self); }
-		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(Vector3 euler, Space space)
-		{
-			Quaternion q = Quaternion.Euler(euler);
-			if (space == Space.Self) m_qLocalRot = m_qLocalRot * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { m_qLocalRot = m_qLocalRot * Quaternion.AngleAxis(angle, axis); }
+		public void Translate(Vector3 v) { position += rotation * v; }
+		public void Rotate(float x, float y, float z) { m_qLocalRot = m_qLocalRot * Quaternion.Euler(x, y, z); }
 	}
 }

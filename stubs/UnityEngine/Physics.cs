@@ -59,12 +59,6 @@ namespace UnityEngine
 		protected override Vector2 LocalSize { get { return size; } }
 	}
 
-	public class CircleCollider2D : Collider2D
-	{
-		public float radius = 0.5f;
-		protected override Vector2 LocalSize { get { return new Vector2(radius * 2, radius * 2); } }
-	}
-
 	public struct ContactPoint2D
 	{
 		public Vector2 point { get; internal set; }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return (float)Engine.s_fRealTime; } }
 		public static float timeScale { get { return Engine.s_fTimeScale; } set { Engine.s_fTimeScale = value; } }
 		public static float fixedDeltaTime { get { return 0.02f; } set { } }
-		public static int frameCount { get { return Engine.s_nFrame; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -32,32 +31,23 @@ namespace UnityEngine
 	public static class Input
 	{
 		static HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
-		static bool[] s_mouseHeld = new bool[3], s_mouseDown = new bool[3], s_mouseUp = new bool[3];
+		// The host feeds touches and their position (the game reads touches on the phone); no mouse button is pressed.
 		public static List<Touch> listTouch = new List<Touch>();
 		public static Vector3 mousePosition;
 
 		public static bool GetKey(KeyCode k) { return s_held.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return s_down.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return s_up.Contains(k); }
-		public static bool GetMouseButton(int n) { return s_mouseHeld[n]; }
-		public static bool GetMouseButtonDown(int n) { return s_mouseDown[n]; }
-		public static bool GetMouseButtonUp(int n) { return s_mouseUp[n]; }
+		public static bool GetMouseButtonDown(int n) { return false; }
+		public static bool GetMouseButtonUp(int n) { return false; }
 		public static int touchCount { get { return listTouch.Count; } }
 		public static Touch[] touches { get { return listTouch.ToArray(); } }
-		public static Touch GetTouch(int index) { return listTouch[index]; }
 
 		public static void KeyDown(KeyCode k) { s_held.Add(k); s_down.Add(k); }
 		public static void KeyUp(KeyCode k) { s_held.Remove(k); s_up.Add(k); }
-		public static void Mouse(int n, bool bHeld)
-		{
-			if (bHeld && !s_mouseHeld[n]) s_mouseDown[n] = true;
-			if (!bHeld && s_mouseHeld[n]) s_mouseUp[n] = true;
-			s_mouseHeld[n] = bHeld;
-		}
 		internal static void EndFrame()
 		{
 			s_down.Clear(); s_up.Clear();
-			for (int i = 0; i < 3; i++) s_mouseDown[i] = s_mouseUp[i] = false;
 		}
 	}
 
@@ -85,7 +75,6 @@ namespace UnityEngine
 		}
 		/// <summary>Loads the host's scene n at the end of the frame.</summary>
 		public static void LoadLevel(int n) { Engine.RequestLoad(n); }
-		public static int loadedLevel { get { return Engine.nLevel; } }
 		public static void OpenURL(string url) { Console.WriteLine("open URL " + url); }
 		public static void Quit() { Console.WriteLine("quit"); Engine.Quit(); }
 	}
@@ -182,7 +171,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int n) { return new LayerMask { value = n }; }
 		public static int NameToLayer(string name) { return name == "" ? -1 : Array.IndexOf(s_arrName, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_arrName.Length ? s_arrName[layer] : ""; }
 		public static int GetMask(params string[] names)
 		{
 			int mask = 0;
