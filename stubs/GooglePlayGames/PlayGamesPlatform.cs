@@ -16,8 +16,6 @@ namespace GooglePlayGames
 
 		/// <summary>Each leaderboard's best score.</summary>
 		public IReadOnlyDictionary<string, long> Scores { get { return m_dicScore; } }
-		/// <summary>Each achievement's progress, in percent.</summary>
-		public IReadOnlyDictionary<string, double> Achievements { get { return m_dicProgress; } }
 
 		PlayGamesPlatform() { }
 
