@@ -43,4 +43,27 @@ public abstract class GameTest : IDisposable
 		return output.ToString().Substring(nStart);
 	}
 	protected string Screen() { return string.Join("\n", Host.Screen()); }
+	protected void NoException() { Assert.DoesNotContain("Exception", output.ToString()); }
+
+	/// <summary>Starts the stage at chapter n on a seeded random; a seasoned profile is past its
+	/// tutorials and has met every monster, so nothing pauses the run.</summary>
+	protected static void StartStage(int nChapter, int nSeed = 1, bool bSeasoned = true)
+	{
+		Defines.PlayData d = Defines.MyProfile.g_data;
+		if (bSeasoned)
+		{
+			d.bTutorial = d.bTuto4 = d.bTuto5 = d.bTuto6 = d.bTuto7 = d.bTuto8 = d.bTuto9 = d.bTuto10 = d.bTuto11 = true;
+			d.listShowMon.AddRange((Defines.MON_TYPE[])Enum.GetValues(typeof(Defines.MON_TYPE)));
+		}
+		UnityEngine.Random.seed = nSeed;
+		Defines.MyProfile.nPlayChapter = nChapter;
+		Host.Start(2);
+	}
+
+	/// <summary>Runs frames until cond holds, at most fMax seconds.</summary>
+	protected static bool Until(Func<bool> cond, float fMax)
+	{
+		for (int i = 0; i < fMax * 60 && !cond(); i++) Engine.Frame();
+		return cond();
+	}
 }

@@ -15,21 +15,6 @@ public class PlayTests : GameTest
 	static PlayManager Pm { get { return MyProfile.g_manager; } }
 	static MyPlayer Hero { get { return Pm.player; } }
 
-	/// <summary>Starts the stage at chapter n on a seeded random; a seasoned profile is past its
-	/// tutorials and has met every monster, so nothing pauses the run.</summary>
-	static void Stage(int nChapter, int nSeed = 1, bool bSeasoned = true)
-	{
-		PlayData d = MyProfile.g_data;
-		if (bSeasoned)
-		{
-			d.bTutorial = d.bTuto4 = d.bTuto5 = d.bTuto6 = d.bTuto7 = d.bTuto8 = d.bTuto9 = d.bTuto10 = d.bTuto11 = true;
-			d.listShowMon.AddRange((MON_TYPE[])Enum.GetValues(typeof(MON_TYPE)));
-		}
-		UnityEngine.Random.seed = nSeed;
-		MyProfile.nPlayChapter = nChapter;
-		Host.Start(2);
-	}
-
 	/// <summary>The stage's prefab of that name put at the hero + (dx, dy); a projectile is thrown along dir.</summary>
 	static GameObject Throw(string strName, float dx, float dy, float dirX = -1f, float dirY = 0f)
 	{
@@ -48,20 +33,13 @@ public class PlayTests : GameTest
 		return e;
 	}
 
-	/// <summary>Runs frames until cond holds, at most fMax seconds.</summary>
-	static bool Until(Func<bool> cond, float fMax)
-	{
-		for (int i = 0; i < fMax * 60 && !cond(); i++) Engine.Frame();
-		return cond();
-	}
 	static int Count(string s, string strPart) { return Regex.Matches(s, Regex.Escape(strPart)).Count; }
-	void NoException() { Assert.DoesNotContain("Exception", output.ToString()); }
 
 	[Fact]
 	public void J15_DragMovesTheShieldThatBlocksEverythingForStaminaAndTilts()
 	{
 		MyProfile.g_data.bBonusDR = true;
-		Stage(0);
+		StartStage(0);
 		float fY = Hero.shield.transform.position.y;
 		Run("drag 900 300 900 700");	// the right half is the attack buttons' area
 		Assert.Equal(fY, Hero.shield.transform.position.y);
@@ -96,7 +74,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void J16_AimedTapsHitDoubleTapDashesAndAKillDropsGold()
 	{
-		Stage(0);
+		StartStage(0);
 		Run("press Stop", "wait 0.3");	// held: the hero stands and fights
 		Enemy e = Bring(MON_TYPE.MeleePower, 2.2f);
 		Run("click AtkMid", "wait 0.3");
@@ -119,7 +97,7 @@ public class PlayTests : GameTest
 	{
 		MyProfile.g_data.bBonusSB = true;
 		MyProfile.bEndless = true;
-		Stage(5, 2);	// a chapter with armour: the target finder marks the open parts
+		StartStage(5, 2);	// a chapter with armour: the target finder marks the open parts
 		Run("press Stop", "wait 0.3");
 		Enemy e = Bring(MON_TYPE.MeleePower, 2.2f, 1);
 		BodyPart armoured = new[] { e.headPart, e.bodyPart, e.underPart }.Single(p => p.bArmor);
@@ -142,7 +120,7 @@ public class PlayTests : GameTest
 		Assert.Equal(Hero.fAttackDmg, Engine.Objects.First(go => go.name == "HeroShot(Clone)").GetComponent<Bullet>().m_fDmg);
 		// Crits: the upgrade's rate (here all) doubles a hit, flashes and highlights its number.
 		MyProfile.g_data.nCritRate = 100;
-		Stage(0);
+		StartStage(0);
 		Run("press Stop", "wait 0.3");
 		e = Bring(MON_TYPE.MeleePower, 2.2f);
 		Run("click AtkMid", "wait 0.12");
@@ -157,7 +135,7 @@ public class PlayTests : GameTest
 	public void J17_FullGaugeBringsTheSuperDashFastUnhurtDeadlyWithWarnings()
 	{
 		MyProfile.g_data.fMaxHp = 100000;
-		Stage(4, 5);
+		StartStage(4, 5);
 		Assert.True(Until(() => Hero.superDButton.activeSelf, 60));	// from blocks alone
 		Assert.Contains("sound stamina full", output.ToString());
 		Assert.Contains("button superDButton: enabled", Screen());
@@ -185,7 +163,7 @@ public class PlayTests : GameTest
 	public void J18_TouchedItemsPayShieldTakesBuffsThatWearOff()
 	{
 		MyProfile.g_data.fMaxHp = 100000;
-		Stage(0, 3);
+		StartStage(0, 3);
 		// The floating bonuses: each touched where the screen shows it gives its HP, stamina or gold.
 		string strSeen = "";
 		while (strSeen.Length < 3 && Until(() => Pm.listBonus.Count > 0, 40))
@@ -227,7 +205,7 @@ public class PlayTests : GameTest
 		foreach (var c in new[] { Tuple.Create("wait 0.5", 6), Tuple.Create("wait 0.2", 7), Tuple.Create("wait 0.17", 9) })
 		{
 			MyProfile.g_data.nGold = 0;
-			Stage(0);
+			StartStage(0);
 			Run("drag 300 700 300 100");
 			Throw("goldCoin", 3f, 0.6f);
 			Run(c.Item1, "drag 300 300 300 340", "wait 0.5");
@@ -240,7 +218,7 @@ public class PlayTests : GameTest
 	public void J19_HitsHurtAndFlashThenLoseSavesAndTheAdLeadsToTheMenu()
 	{
 		MyProfile.g_data.fMaxHp = 30;
-		Stage(1);
+		StartStage(1);
 		Assert.True(Until(() => Hero.fCurHp < 30, 20));
 		Color c = Pm.spriteBack.color;
 		Assert.Equal(new Color(1, 0, 0, c.a), c);
@@ -263,7 +241,7 @@ public class PlayTests : GameTest
 	{
 		MyProfile.g_data.bBonusDR = true;
 		MyProfile.g_data.bBonusEvade = true;
-		Stage(0, 7);
+		StartStage(0, 7);
 		Run("press Stop", "drag 300 300 300 700");	// the shield up, the body open
 		int nEvade = 0;
 		for (int i = 0; i < 12; i++)
@@ -286,7 +264,7 @@ public class PlayTests : GameTest
 		{
 			PlayData d = MyProfile.g_data;
 			d.fMaxHp = 100000; d.nGold = 500; d.nBonusPoint = 1; d.nClearCount = nCleared; d.nLastChapter = 12;
-			Stage(12);
+			StartStage(12);
 			GameObject popup = nCleared < 3 ? Pm.winPopup : Pm.endingPopup;
 			Assert.True(Until(() => Pm.textNotice.text == "Clear!", 40));
 			Assert.Contains("sound clear", output.ToString());
@@ -313,7 +291,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void J22_BackKeyOrMenuPausesCloseResumesQuitSavesTheChapter()
 	{
-		Stage(3);
+		StartStage(3);
 		Run("wait 0.5", "key Escape");
 		float fX = Hero.transform.position.x;
 		Assert.Contains("panel OptionPanel: shown", Screen());
@@ -336,7 +314,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void J23_FreshProfileGetsTutorialsThatPauseSwitchedOffNoChapterOnes()
 	{
-		Stage(0, 1, false);
+		StartStage(0, 1, false);
 		Assert.True(Until(() => Pm.talkBox.activeSelf, 2));
 		Assert.Contains("label textTuto: The knight runs on his own.", Screen());
 		Assert.Equal(0.001f, Time.timeScale);
@@ -358,14 +336,14 @@ public class PlayTests : GameTest
 		Assert.Contains("label textTuto: Swordsman", Screen());
 		Assert.True(Pm.arrowMark.gameObject.activeSelf);
 		// Chapter 1 brings 2 and 3, which ends the chapter tutorials.
-		Stage(1, 1, false);
+		StartStage(1, 1, false);
 		Assert.True(Until(() => Pm.talkBox.activeSelf, 1));
 		Assert.Contains("label textTuto: Tap high, mid or low", Screen());
 		Run("wait 1.3", "click continueButton");
 		Assert.Contains("label textTuto: Strike enemies", Screen());
 		Assert.True(MyProfile.g_data.bTutorial);
 		// Switched off (in the menu), chapter 0 has none.
-		Stage(0, 1, false);
+		StartStage(0, 1, false);
 		Assert.False(Until(() => Pm.talkBox.activeSelf, 3));
 		NoException();
 	}
@@ -373,7 +351,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void J24_JumpAgainAfterLandingHoldStopDashSwordComboAndThePet()
 	{
-		Stage(0);
+		StartStage(0);
 		Run("wait 0.2", "click Jump", "wait 0.3");
 		Assert.True(Hero.transform.position.y > 10.5f);
 		Assert.True(Until(() => Hero.transform.position.y < 9.01f, 2));

@@ -11,16 +11,6 @@ using Xunit;
 
 public class StageTests : GameTest
 {
-	/// <summary>Starts the stage at a chapter as a player who has seen the tutorials and every monster.</summary>
-	static void StartAt(int nChapter, int nSeed = 1)
-	{
-		PlayData d = MyProfile.g_data;
-		d.bTutorial = d.bTuto4 = d.bTuto5 = d.bTuto6 = d.bTuto7 = d.bTuto8 = d.bTuto9 = d.bTuto10 = d.bTuto11 = true;
-		d.listShowMon.AddRange((MON_TYPE[])Enum.GetValues(typeof(MON_TYPE)));
-		MyProfile.nPlayChapter = nChapter;
-		UnityEngine.Random.seed = nSeed;
-		Host.Start(2);
-	}
 	/// <summary>The first screen line that starts so, or null.</summary>
 	static string Line(string strStart) { return Host.Screen().FirstOrDefault(s => s.StartsWith(strStart)); }
 	/// <summary>The number after the word strKey in a screen line ("hp 80/100" gives 80).</summary>
@@ -29,18 +19,11 @@ public class StageTests : GameTest
 		string[] a = strLine.Split(' ');
 		return float.Parse(a[Array.IndexOf(a, strKey) + 1].Split('/')[0], CultureInfo.InvariantCulture);
 	}
-	/// <summary>Runs a tenth of a second at a time until the condition holds, at most fMax seconds.</summary>
-	void WaitFor(Func<bool> cond, float fMax)
-	{
-		for (float t = 0; t < fMax && !cond(); t += 0.1f) Run("wait 0.1");
-		Assert.True(cond());
-	}
-	void NoException() { Assert.DoesNotContain("Exception", output.ToString()); }
 
 	[Fact]
 	public void J12_HeroRunsCameraFollowsGroundLeapfrogsAndTheHudShowsTheRun()
 	{
-		StartAt(3);
+		StartStage(3);
 		Run("wait 0.1");
 		List<string> screen = Host.Screen();
 		// Chapters 0-2 (6 + 7 + 8 long, 2 of bonus time each) are counted as done; 149 in all.
@@ -56,10 +39,10 @@ public class StageTests : GameTest
 		Assert.Equal(x + 12, Val(Line("camera"), "x"), 2);
 		Assert.Equal(27 + (int)x / 10f, Val(Line("label textDist"), "textDist:"), 2);
 		// Past 3 (the chapter's fLvUpDist) the enemies level up.
-		WaitFor(() => Line("label textNotice: Enemies grow stronger!") != null, 5);
+		Assert.True(Until(() => Line("label textNotice: Enemies grow stronger!") != null, 5));
 		Assert.InRange(Val(Line("label textDist"), "textDist:"), 30.1f, 30.7f);
 		// Past the first piece's middle, the piece behind moves 40.75 ahead of the other; both scroll.
-		WaitFor(() => Line("ground land0: x 81.5") != null, 5);
+		Assert.True(Until(() => Line("ground land0: x 81.5") != null, 5));
 		Assert.InRange(Val(Line("ground land0"), "uv"), 0.3f, 0.4f);
 		Assert.Equal(Val(Line("ground land0"), "uv"), Val(Line("ground land1"), "uv"));
 		// The dash enemy was blocked (energy) and ran into the hero (HP); the gauges show both.
@@ -73,15 +56,16 @@ public class StageTests : GameTest
 	[Fact]
 	public void J13_ChaptersNewMonsterComesFirstAtItsHeightWithItsBarAndLabel()
 	{
-		StartAt(5);
+		StartStage(5);
 		// Chapter 5's new monster, the flying fighter, comes first, 24 ahead, at a flying height.
-		WaitFor(() => Line("enemy") != null, 3);
+		Assert.True(Until(() => Line("enemy") != null, 3));
 		string e = Line("enemy");
 		Assert.StartsWith("enemy MeleeFly(Clone)", e);
 		Assert.Contains(Val(e, "y"), new[] { 9.2f, 10f, 11.1f });
 		Assert.InRange(Val(e, "x") - Val(Line("hero"), "x"), 22.5f, 24.5f);
 		// Its HP bar and level label (the chapter starts at level 3) follow it on the UI camera.
 		Assert.Contains("label LvText(Clone): Lv.3", Host.Screen());
+		Run("wait 0.1");
 		for (int i = 0; i < 2; i++, Run("wait 0.5"))
 		{
 			Vector3 v = GameObject.Find("MeleeFly(Clone)").transform.position;
@@ -99,7 +83,7 @@ public class StageTests : GameTest
 	public void J13_PicksKeepTheirHeightsAndArmourTrapsLieAtTheEnemyPointBombsCountDown()
 	{
 		MyProfile.g_data.fMaxHp = 3000;	// a hero upgraded enough to see chapters 6 to 8 through
-		StartAt(6, 3);
+		StartStage(6, 3);
 		// Ground enemies stand at the hero's height with one armoured part (as chapters 6-8 say), flying
 		// ones at the three heights, traps lie on the ground at the enemy point, bombs count down.
 		HashSet<string> setSeen = new HashSet<string>();
@@ -131,14 +115,14 @@ public class StageTests : GameTest
 	[Fact]
 	public void J14_MeleeEnemyAimsSwingsAndLeavesAfterItsAttack()
 	{
-		StartAt(2);
+		StartStage(2);
 		// The heavy soldier (chapter 2's new monster) aims once the hero is within 5; the hero stops there.
-		WaitFor(() => (Line("enemy MeleePower") ?? "").Contains(" Aim"), 8);
+		Assert.True(Until(() => (Line("enemy MeleePower") ?? "").Contains(" Aim"), 8));
 		Run("press Stop");
 		string strWhere = Line("enemy MeleePower").Split(' ').Last().Substring(3);
 		Assert.InRange(Val(Line("enemy MeleePower"), "x") - Val(Line("hero"), "x"), 4.5f, 5f);
-		WaitFor(() => Line("enemy MeleePower").EndsWith(" Attack" + strWhere), 0.6f);
-		WaitFor(() => Line("enemy MeleePower").EndsWith(" Stand"), 0.6f);
+		Assert.True(Until(() => Line("enemy MeleePower").EndsWith(" Attack" + strWhere), 0.6f));
+		Assert.True(Until(() => Line("enemy MeleePower").EndsWith(" Stand"), 0.6f));
 		// Three seconds after its swing it leaves the field, unhurt.
 		Run("wait 2.7");
 		Assert.Contains("hp 260/260", Line("enemy MeleePower"));
@@ -151,16 +135,16 @@ public class StageTests : GameTest
 	public void J14_DasherChargesArcherShootsFlyerFiresOncePastShieldSoldierHolds()
 	{
 		// Chapter 3 begins with the dash enemy: with a warning it charges, weapon out.
-		StartAt(3);
-		WaitFor(() => Line("enemy MeleeDash") != null, 3);
+		StartStage(3);
+		Assert.True(Until(() => Line("enemy MeleeDash") != null, 3));
 		Assert.Contains("sound warning", output.ToString());
 		Assert.Contains(" Attack", Line("enemy MeleeDash"));
 		float x = Val(Line("enemy MeleeDash"), "x");
 		Run("wait 0.5");
 		Assert.Equal(x - 3, Val(Line("enemy MeleeDash"), "x"), 1);
 		// Chapter 1 begins with the archer: it aims, then shoots an arrow from its bow toward the hero.
-		StartAt(1);
-		WaitFor(() => Line("projectile Arrow") != null, 3);
+		StartStage(1);
+		Assert.True(Until(() => Line("projectile Arrow") != null, 3));
 		string strArcher = Line("enemy RangeNormal");
 		Assert.Contains(" Attack", strArcher);
 		x = Val(Line("projectile Arrow"), "x");
@@ -168,8 +152,8 @@ public class StageTests : GameTest
 		Run("wait 0.3");
 		Assert.True(Val(Line("projectile Arrow"), "x") < x - 4);
 		// Chapter 4 begins with the flying shooter: it shoots once, when the hero has passed under it.
-		StartAt(4, 2);
-		WaitFor(() => Line("enemy RangeFly") != null, 3);
+		StartStage(4, 2);
+		Assert.True(Until(() => Line("enemy RangeFly") != null, 3));
 		Assert.Equal(11.1f, Val(Line("enemy RangeFly"), "y"));
 		int nShots = 0, nLast = 0;
 		for (int i = 0; i < 600 && Line("enemy RangeFly") != null; i++, Run("wait 0.0167"))
@@ -180,8 +164,8 @@ public class StageTests : GameTest
 		}
 		Assert.Equal(1, nShots);
 		// Chapter 6 begins with the shield soldier: it holds its place in its attack pose.
-		StartAt(6);
-		WaitFor(() => Line("enemy ShieldFix") != null, 3);
+		StartStage(6);
+		Assert.True(Until(() => Line("enemy ShieldFix") != null, 3));
 		Assert.Contains(" Attack", Line("enemy ShieldFix"));
 		x = Val(Line("enemy ShieldFix"), "x");
 		Run("wait 1");
@@ -194,9 +178,9 @@ public class StageTests : GameTest
 	{
 		GooglePlayGames.PlayGamesPlatform.Instance.Authenticate(null);
 		MyProfile.g_data.fMaxHp = 3000;
-		StartAt(5);
+		StartStage(5);
 		// Chapter 5 is 9 long: then bonus time, the sky turns to the bonus sky, gold items stream in high.
-		WaitFor(() => Line("label textNotice: Bonus Time!") != null, 25);
+		Assert.True(Until(() => Line("label textNotice: Bonus Time!") != null, 25));
 		Assert.InRange(Val(Line("label textDist"), "textDist:"), 57, 57.2f);
 		int nGold = MyProfile.g_data.nGold;
 		Run("wait 2.1");
@@ -206,16 +190,16 @@ public class StageTests : GameTest
 		Assert.All(listItem, s => Assert.InRange(Val(s, "y"), 9.7f, 13f));
 		Assert.Null(Line("enemy ShieldFix"));
 		// After 2 of bonus time chapter 6 begins: its notice, its number, its new monster first, and A2.
-		WaitFor(() => Line("label textNotice: Chapter 6") != null, 3);
+		Assert.True(Until(() => Line("label textNotice: Chapter 6") != null, 3));
 		Assert.Contains("label textChNum: 6", Host.Screen());
 		Run("wait 1.1");
 		Assert.Contains("achievement YOUR_ACHIEVEMENT_ID_A2: 100%", output.ToString());
 		Assert.StartsWith("label textNotice: Achievement: Reached chapter 6!", Line("label textNotice"));
-		WaitFor(() => Line("enemy ShieldFix") != null, 3);
+		Assert.True(Until(() => Line("enemy ShieldFix") != null, 3));
 		// The low gold items meet the hero on the way.
-		WaitFor(() => MyProfile.g_data.nGold > nGold, 3);
+		Assert.True(Until(() => MyProfile.g_data.nGold > nGold, 3));
 		// Chapter 12, the last, unlocks A3 as it begins.
-		StartAt(12);
+		StartStage(12);
 		Assert.Contains("achievement YOUR_ACHIEVEMENT_ID_A3: 100%", Run("wait 1.1"));
 		NoException();
 	}
@@ -223,7 +207,7 @@ public class StageTests : GameTest
 	[Fact]
 	public void ChapterPicksFollowTheWeightsAndTheTotalsAreTheSums()
 	{
-		StartAt(1);
+		StartStage(1);
 		ChapterManager cm = MyProfile.g_manager.chapterManager;
 		ChapterInfo ch = cm.listChapter[1];
 		// Enemies MeleeNormal 2, RangeNormal 1; throws Dagger 2, Arrow 1; bonuses 1, 1, 2.
@@ -245,7 +229,7 @@ public class StageTests : GameTest
 	[Fact]
 	public void EnemyPoolHandsOutItsEnemiesInARingStartingFromTheSecond()
 	{
-		StartAt(0);
+		StartStage(0);
 		EnemyPool pool = MyProfile.g_manager.chapterManager.listEnemy.Find(p => p.type == MON_TYPE.ShieldMove);
 		Enemy first = pool.GetCurrent();
 		Enemy[] arr = { pool.GetNext(), pool.GetNext(), pool.GetNext(), pool.GetNext(), pool.GetNext() };
