@@ -22,7 +22,7 @@ public static partial class Host
 	/// <summary>Scene 0: the logo intro.</summary>
 	static void BuildOpening()
 	{
-		GameObject root = Obj("UI Root", null, typeof(Camera));
+		GameObject root = Obj("UI Root", null);
 		GameObject go = Obj("OpeningScene", null);
 		OpeningScene scene = go.AddComponent<OpeningScene>();
 		scene.fadeInDuration = 1f;

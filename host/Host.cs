@@ -81,7 +81,6 @@ public static partial class Host
 	{
 		Input.listTouch.Clear();
 		Input.listTouch.Add(new Touch { fingerId = 0, position = new Vector2(x, y), phase = phase });
-		Input.mousePosition = new Vector3(x, y, 0);
 		Engine.Frame();
 		Input.listTouch.Clear();
 	}

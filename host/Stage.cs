@@ -149,7 +149,6 @@ public static partial class Host
 
 		// The game camera, with the sky and the spawn points it carries 12 ahead of it (24 ahead of the hero).
 		GameObject goCam = Obj("GameCam", null, typeof(Camera));
-		goCam.tag = "MainCamera";
 		goCam.transform.position = new Vector3(12f, fHeroY + 3f, -10f);
 		pm.m_cam = goCam.GetComponent<Camera>();
 		pm.m_cam.orthographicSize = 8f;

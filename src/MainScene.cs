@@ -269,10 +269,10 @@ public class MainScene : MonoBehaviour
 		{
 			if( Defines.MyProfile.bGPGSReady )
 			{
+				nReportedScore = Defines.MyProfile.nScore;
 				GooglePlayGames.PlayGamesPlatform.Instance.ReportScore(Defines.MyProfile.nScore, strLeaderBoard, (bool success) => {
 					if (success) 
 					{
-						nReportedScore = Defines.MyProfile.nScore;
 						Invoke( "ShowScore", 1.0f );
 						
 						//이 스코어가 하이스코어보다 높은 경우, 하이스코어에 저장.

@@ -46,7 +46,7 @@ public class ServiceTests : GameTest
 		Defines.MyProfile.nScore = 200;
 		Host.Start(1);
 		Assert.Equal(300, Defines.MyProfile.g_data.nHighScore);
-		Assert.Equal(500, PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID"]);
+		Assert.Contains("leaderboard LEADERBOARD_ID: score 200, best 500", output.ToString());
 		Run("wait 1.1");
 		Assert.Equal("Score: 200", MenuTests.Text("textNotice"));
 	}

@@ -13,12 +13,8 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
-
-		readonly string m_strName;
-		AdSize(string name) { m_strName = name; }
-		public override string ToString() { return m_strName; }
+		public static readonly AdSize SmartBanner = new AdSize();
 	}
 
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom }
 }

@@ -14,8 +14,6 @@ namespace GooglePlayGames
 		readonly Dictionary<string, long> m_dicScore = new Dictionary<string, long>();
 		readonly Dictionary<string, double> m_dicProgress = new Dictionary<string, double>();
 
-		/// <summary>Each leaderboard's best score.</summary>
-		public IReadOnlyDictionary<string, long> Scores { get { return m_dicScore; } }
 
 		PlayGamesPlatform() { }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static bool bQuit;
 
 		static List<GameObject> s_listObj = new List<GameObject>();
-		static int s_nOrder, s_nBuilding, s_nPendingLevel = -1;
+		static int s_nBuilding, s_nPendingLevel = -1;
 		// The clocks add up in double, as the engine's do: a float stops counting 1/60 × 0.001 (a tutorial's
 		// pause) once past 512 s of play.
 		internal static double s_fTime, s_fRealTime, s_fLevelLoad;
@@ -32,7 +32,7 @@ namespace UnityEngine
 		/// <summary>Every live object of the scene, in build order.</summary>
 		public static List<GameObject> Objects { get { s_listObj.RemoveAll(o => o.m_bDestroyed); return new List<GameObject>(s_listObj); } }
 
-		internal static void Register(GameObject go) { go.m_nOrder = s_nOrder++; s_listObj.Add(go); }
+		internal static void Register(GameObject go) { s_listObj.Add(go); }
 
 		/// <summary>Loads scene n now: the old scene's objects are destroyed, the host builds the new one,
 		/// then Awake and OnEnable run for its active components in build order.</summary>
@@ -198,10 +198,14 @@ namespace UnityEngine
 		}
 		static void Step(Coroutine co)
 		{
-			if (!co.m_owner || !co.m_routine.MoveNext()) { co.m_bDone = true; return; }
+			bool bMore = false;
+			try { bMore = co.m_owner && co.m_routine.MoveNext(); }
+			catch (Exception x) { Console.WriteLine("Exception in coroutine of " + co.m_owner.GetType().Name + ": " + x.GetType().Name + ": " + x.Message); }
+			if (!bMore) { co.m_bDone = true; return; }
 			object y = co.m_routine.Current;
 			co.m_waitFor = null;
-			co.m_fResumeAt = s_fTime + (y is WaitForSeconds ? ((WaitForSeconds)y).m_fSeconds : 1e-4f);
+			// Anything but WaitForSeconds resumes next frame, even while time stands still.
+			co.m_fResumeAt = y is WaitForSeconds ? s_fTime + ((WaitForSeconds)y).m_fSeconds : double.MinValue;
 			if (y is Coroutine) co.m_waitFor = (Coroutine)y;
 			else if (y is IEnumerator) co.m_waitFor = StartCoroutine(co.m_owner, (IEnumerator)y);
 		}

@@ -52,7 +52,6 @@ namespace UnityEngine
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static float Angle(Vector3 from, Vector3 to)
@@ -183,6 +182,5 @@ namespace UnityEngine
 		public static int Range(int min, int max) { return max <= min ? min : s_rand.Next(min, max); }
 		/// <summary>The max is included.</summary>
 		public static float Range(float min, float max) { return min + (float)s_rand.NextDouble() * (max - min); }
-		public static float value { get { return (float)s_rand.NextDouble(); } }
 	}
 }

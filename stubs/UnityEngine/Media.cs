@@ -56,11 +56,9 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader = new Shader();
-		public Color color = Color.white;
 	}
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material material = new Material();
 	}
 	public class MeshRenderer : Renderer { }

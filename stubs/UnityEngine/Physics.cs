@@ -36,6 +36,8 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
+		static int s_nCount;
+		internal readonly int m_nId = ++s_nCount;
 		public bool isTrigger;
 		public Vector2 offset;
 		public Rigidbody2D attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody2D>(); } }
@@ -71,7 +73,6 @@ namespace UnityEngine
 		public Collider2D collider { get; internal set; }
 		public Rigidbody2D rigidbody { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public ContactPoint2D[] contacts { get; internal set; }
 	}
 
@@ -79,7 +80,6 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
-		public float distance { get; internal set; }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
@@ -143,7 +143,7 @@ namespace UnityEngine
 					bool bTrigger = a.isTrigger || b.isTrigger;
 					bool bDynA = ra != null && !ra.isKinematic, bDynB = rb != null && !rb.isKinematic;
 					if (!bTrigger && !bDynA && !bDynB) continue;
-					long key = ((long)a.GetHashCode() << 32) ^ (uint)b.GetHashCode();
+					long key = ((long)a.m_nId << 32) | (uint)b.m_nId;
 					bool bWas = s_dicContact.ContainsKey(key);
 					Bounds ba = a.bounds, bb = b.bounds;
 					float fMargin = bWas ? fSkin : 0f;
@@ -217,7 +217,7 @@ namespace UnityEngine
 				float tMin = 0f, tMax = fBest;
 				if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tMin, ref tMax) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref tMin, ref tMax)) continue;
 				fBest = tMin;
-				best = new RaycastHit2D { collider = c, point = origin + d * tMin, distance = tMin };
+				best = new RaycastHit2D { collider = c, point = origin + d * tMin };
 			}
 			return best;
 		}

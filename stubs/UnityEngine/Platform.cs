@@ -14,7 +14,7 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get { return (float)(Engine.s_fTime - Engine.s_fLevelLoad); } }
 		public static float realtimeSinceStartup { get { return (float)Engine.s_fRealTime; } }
 		public static float timeScale { get { return Engine.s_fTimeScale; } set { Engine.s_fTimeScale = value; } }
-		public static float fixedDeltaTime { get { return 0.02f; } set { } }
+		public static float fixedDeltaTime { get { return 0.02f; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -31,7 +31,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
-		// The host feeds touches and their position (the game reads touches on the phone); no mouse button is pressed.
+		// The host feeds touches (the game reads touches on the phone); no mouse button is pressed.
 		public static List<Touch> listTouch = new List<Touch>();
 		public static Vector3 mousePosition;
 
@@ -126,7 +126,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { int n; return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : 0; }
 		public static float GetFloat(string key) { float f; return float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0f; }
 		public static string GetString(string key) { return Get(key) ?? ""; }
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object

@@ -5,9 +5,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	/// <summary>The clip Play() with no name plays.</summary>
-	public string strDefaultClip = "Default";
-
 	/// <summary>Called when a clip reaches its end; the clip has stopped by then.</summary>
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 
@@ -18,7 +15,8 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public tk2dSprite Sprite { get { return GetComponent<tk2dSprite>(); } }
 	public bool IsPlaying(string name) { return m_clip != null && m_clip.name == name; }
 
-	public void Play() { Play(strDefaultClip); }
+	/// <summary>The object's default clip.</summary>
+	public void Play() { Play("Default"); }
 	/// <summary>Starts the clip from its beginning, unless that clip is already playing.</summary>
 	public void Play(string name)
 	{
