@@ -16,6 +16,22 @@ public static partial class Host
 	{
 		return Obj(name, parent, typeof(T)).GetComponent<T>();
 	}
+	/// <summary>A button that sends strHandler to target: tapped, or held (OnPress) and let go (strOff).</summary>
+	static UIButton Button(string strName, GameObject parent, Component target, string strHandler, string strOff = null)
+	{
+		GameObject go = Obj(strName, parent, typeof(UIButton));
+		UIButtonMessage msg = go.AddComponent<UIButtonMessage>();
+		msg.target = target.gameObject;
+		msg.functionName = strHandler;
+		if (strOff == null) return go.GetComponent<UIButton>();
+		msg.trigger = UIButtonMessage.Trigger.OnPress;
+		msg = go.AddComponent<UIButtonMessage>();
+		msg.target = target.gameObject;
+		msg.functionName = strOff;
+		msg.trigger = UIButtonMessage.Trigger.OnRelease;
+		return go.GetComponent<UIButton>();
+	}
+
 	public static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 	public static Defines.SoundObj Sound(string name) { return new Defines.SoundObj { clip = Clip(name) }; }
 

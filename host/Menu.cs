@@ -25,15 +25,6 @@ public static partial class Host
 		sprite.spriteName = strSprite;
 		return sprite;
 	}
-	/// <summary>A button that sends handler to the menu's MainScene object when tapped.</summary>
-	static UIButton Button(string strName, GameObject parent, string strHandler)
-	{
-		GameObject go = Obj(strName, parent, typeof(UIButton), typeof(UIButtonMessage));
-		UIButtonMessage msg = go.GetComponent<UIButtonMessage>();
-		msg.target = s_goMenu;
-		msg.functionName = strHandler;
-		return go.GetComponent<UIButton>();
-	}
 	static UISlider Slider(string strName, GameObject parent, string strHandler)
 	{
 		UISlider slider = Add<UISlider>(strName, parent);
@@ -80,41 +71,41 @@ public static partial class Host
 		scene.textScore = Label("textScore", root, "");
 		scene.talkBox = Sprite("talkBox", root, "talkbox");
 		scene.textTalk = Label("textTalk", scene.talkBox.gameObject, "");
-		Button("Play", root, "OnPlayKnight");
-		scene.ConButton = Button("ConButton", root, "OnContinue");
-		Button("CompMode", root, "OnCompMode");
-		Button("Upgrade", root, "OnUpgrade");
-		Button("Option", root, "OnOption");
-		scene.BuyButton = Button("BuyButton", root, "OnBuy").gameObject;
-		scene.RateButton = Button("RateButton", root, "OnRatePop").gameObject;
-		Button("Credit", root, "OnCredit");
-		Button("ShowA", root, "OnShowA");
-		Button("ShowRank", root, "OnShowRank");
+		Button("Play", root, scene, "OnPlayKnight");
+		scene.ConButton = Button("ConButton", root, scene, "OnContinue");
+		Button("CompMode", root, scene, "OnCompMode");
+		Button("Upgrade", root, scene, "OnUpgrade");
+		Button("Option", root, scene, "OnOption");
+		scene.BuyButton = Button("BuyButton", root, scene, "OnBuy").gameObject;
+		scene.RateButton = Button("RateButton", root, scene, "OnRatePop").gameObject;
+		Button("Credit", root, scene, "OnCredit");
+		Button("ShowA", root, scene, "OnShowA");
+		Button("ShowRank", root, scene, "OnShowRank");
 
 		// Upgrades and perks.
 		scene.upgradePanel = Obj("upgradePanel", root);
 		GameObject p = scene.upgradePanel;
 		scene.textDmg = Label("textDmg", p, "");
 		scene.textDmgCost = Label("textDmgCost", p, "");
-		scene.addDmg = Button("addDmg", p, "OnAddDmg");
+		scene.addDmg = Button("addDmg", p, scene, "OnAddDmg");
 		scene.textHealth = Label("textHealth", p, "");
 		scene.textHealthCost = Label("textHealthCost", p, "");
-		scene.addHp = Button("addHp", p, "OnAddHealth");
+		scene.addHp = Button("addHp", p, scene, "OnAddHealth");
 		scene.textGE = Label("textGE", p, "");
 		scene.textGECost = Label("textGECost", p, "");
-		scene.addGold = Button("addGold", p, "OnAddGoldEarn");
+		scene.addGold = Button("addGold", p, scene, "OnAddGoldEarn");
 		scene.textCrit = Label("textCrit", p, "");
 		scene.textCritCost = Label("textCritCost", p, "");
-		scene.addCri = Button("addCri", p, "OnAddCritical");
-		scene.Bonus1Button = Button("Bonus1Button", p, "OnBonus1");
+		scene.addCri = Button("addCri", p, scene, "OnAddCritical");
+		scene.Bonus1Button = Button("Bonus1Button", p, scene, "OnBonus1");
 		scene.spriteBonus1 = Sprite("spriteBonus1", scene.Bonus1Button.gameObject, "DBonus_01");
-		scene.Bonus2Button = Button("Bonus2Button", p, "OnBonus2");
+		scene.Bonus2Button = Button("Bonus2Button", p, scene, "OnBonus2");
 		scene.spriteBonus2 = Sprite("spriteBonus2", scene.Bonus2Button.gameObject, "DBonus_02");
-		scene.Bonus3Button = Button("Bonus3Button", p, "OnBonus3");
+		scene.Bonus3Button = Button("Bonus3Button", p, scene, "OnBonus3");
 		scene.spriteBonus3 = Sprite("spriteBonus3", scene.Bonus3Button.gameObject, "DBonus_03");
-		scene.Bonus4Button = Button("Bonus4Button", p, "OnBonus4");
+		scene.Bonus4Button = Button("Bonus4Button", p, scene, "OnBonus4");
 		scene.spriteBonus4 = Sprite("spriteBonus4", scene.Bonus4Button.gameObject, "DBonus_04");
-		Button("Close", p, "OnClose");
+		Button("Close", p, scene, "OnClose");
 
 		// Options.
 		scene.optionPanel = p = Obj("optionPanel", root);
@@ -124,22 +115,22 @@ public static partial class Host
 		scene.toggleKor = Toggle("toggleKor", p, 1, "OnKorean");
 		scene.toggleOn = Toggle("toggleOn", p, 2, "OnUIOn");
 		scene.toggleOff = Toggle("toggleOff", p, 2, "OnUIOff");
-		Button("Tutorial", p, "OnTutorial");
+		Button("Tutorial", p, scene, "OnTutorial");
 		scene.textTutorial = Label("textTutorial", p, "");
-		Button("Confirm", p, "OnConfirm");
+		Button("Confirm", p, scene, "OnConfirm");
 
 		// The yes/no popup (buy, rating, competitive mode) and the perk popup.
 		scene.popupPanel = p = Obj("popupPanel", root);
 		scene.textPopText = Label("textPopText", p, "");
 		scene.textPopReward = Label("textPopReward", p, "");
-		Button("BuyYes", p, "OnBuyYes");
-		Button("BuyNo", p, "OnBuyNo");
+		Button("BuyYes", p, scene, "OnBuyYes");
+		Button("BuyNo", p, scene, "OnBuyNo");
 		scene.BonusPopPanel = p = Obj("BonusPopPanel", root);
 		scene.textBonusTitle = Label("textBonusTitle", p, "");
 		scene.textBonus = Label("textBonus", p, "");
 		scene.spriteBonusIcon = Sprite("spriteBonusIcon", p, "");
-		scene.getBonusButton = Button("getBonusButton", p, "OnGetBonus");
-		Button("CloseBonusPop", p, "OnCloseBonusPop");
+		scene.getBonusButton = Button("getBonusButton", p, scene, "OnGetBonus");
+		Button("CloseBonusPop", p, scene, "OnCloseBonusPop");
 
 		// Over everything: the notice line (shown by ShowNotice) and the backdrop that fades.
 		scene.textNotice = Label("textNotice", root, "");

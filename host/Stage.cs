@@ -44,22 +44,6 @@ public static partial class Host
 		go.transform.localPosition = new Vector3(x, y, 0);
 		return go;
 	}
-	/// <summary>A button that sends strHandler to target: tapped, or held (OnPress) and let go (strOff).</summary>
-	static GameObject StageButton(string strName, GameObject parent, Component target, string strHandler, string strOff = null)
-	{
-		GameObject go = Obj(strName, parent, typeof(UIButton));
-		UIButtonMessage msg = go.AddComponent<UIButtonMessage>();
-		msg.target = target.gameObject;
-		msg.functionName = strHandler;
-		if (strOff == null) return go;
-		msg.trigger = UIButtonMessage.Trigger.OnPress;
-		msg = go.AddComponent<UIButtonMessage>();
-		msg.target = target.gameObject;
-		msg.functionName = strOff;
-		msg.trigger = UIButtonMessage.Trigger.OnRelease;
-		return go;
-	}
-
 	/// <summary>Scene 2: the stage.</summary>
 	static partial void BuildStage()
 	{
@@ -109,22 +93,22 @@ public static partial class Host
 		pm.pointMark.gameObject.SetActive(false);
 		pm.talkBox = Obj("talkBox", ui);
 		pm.textTuto = Label("textTuto", pm.talkBox, "");
-		pm.continueButton = StageButton("continueButton", pm.talkBox, pm, "EndTutorial");
+		pm.continueButton = Button("continueButton", pm.talkBox, pm, "EndTutorial").gameObject;
 		pm.listDNotifier = Notifiers("DN", ui, 8);
 		pm.listMyDNotifier = Notifiers("MyDN", ui, 4);
 
 		// The hero's buttons and the one that pauses; the super dash button shows when the gauge is full.
 		GameObject hero = Obj("hero", null, typeof(BoneAnimation));
 		MyPlayer player = hero.AddComponent<MyPlayer>();
-		StageButton("Menu", ui, pm, "OnMenu");
-		StageButton("AtkUp", ui, player, "OnAtkUp");
-		StageButton("AtkMid", ui, player, "OnAtkMid");
-		StageButton("AtkLow", ui, player, "OnAtkLow");
-		StageButton("Jump", ui, player, "OnJump");
-		StageButton("Sword", ui, player, "OnSword");
-		StageButton("Dash", ui, player, "OnDash", "OnDashOff");
-		StageButton("Stop", ui, player, "OnStop", "OnStopOff");
-		player.superDButton = StageButton("superDButton", ui, player, "OnSuperDash");
+		Button("Menu", ui, pm, "OnMenu");
+		Button("AtkUp", ui, player, "OnAtkUp");
+		Button("AtkMid", ui, player, "OnAtkMid");
+		Button("AtkLow", ui, player, "OnAtkLow");
+		Button("Jump", ui, player, "OnJump");
+		Button("Sword", ui, player, "OnSword");
+		Button("Dash", ui, player, "OnDash", "OnDashOff");
+		Button("Stop", ui, player, "OnStop", "OnStopOff");
+		player.superDButton = Button("superDButton", ui, player, "OnSuperDash").gameObject;
 		player.superDButton.AddComponent<UISprite>();
 		player.sdButtonTween = player.superDButton.AddComponent<TweenColor>();
 		player.sdButtonTween.to = new Color(1f, 0.6f, 0.2f);
@@ -135,11 +119,11 @@ public static partial class Host
 		target.targetLow = Sprite("targetLow", ui, "Target");
 
 		pm.winPopup = Obj("winPopup", ui);
-		StageButton("WinOk", pm.winPopup, pm, "OnWinOk");
+		Button("WinOk", pm.winPopup, pm, "OnWinOk");
 		pm.endingPopup = Obj("endingPopup", ui);	// any touch closes it once OnEndReady has come
 		pm.OptionPanel = Obj("OptionPanel", ui);
-		StageButton("Close", pm.OptionPanel, pm, "OnClose");
-		StageButton("Quit", pm.OptionPanel, pm, "OnQuit");
+		Button("Close", pm.OptionPanel, pm, "OnClose");
+		Button("Quit", pm.OptionPanel, pm, "OnQuit");
 		// Over everything: the notices and the backdrop that fades.
 		pm.textNotice = Label("textNotice", ui, "");
 		pm.textNotice.gameObject.SetActive(false);

@@ -108,7 +108,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
-			if (s_nBuilding == 0 && c.m_gameObject.activeInHierarchy && c.m_gameObject.m_listComp.Count > 0) Wake(c);
+			if (s_nBuilding == 0 && c.m_gameObject.activeInHierarchy) Wake(c);
 		}
 
 		internal static void ActiveChanged(GameObject go, bool bNow)
