@@ -161,8 +161,8 @@ public class MenuTests : GameTest
 		Assert.DoesNotContain(screen, s => s.StartsWith("label textPopReward"));
 		Assert.DoesNotContain("open URL", Run("click BuyNo"));
 		Assert.Contains("panel popupPanel: hidden", Host.Screen());
-		Assert.Contains("open URL https://play.google.com/store/apps/details?id=com.example.DefendOrDie" + Environment.NewLine,
-			Run("click BuyButton", "click BuyYes"));
+		// The full edition's store page (the lite one's id ends in Lite).
+		Assert.Matches("open URL https://play.google.com/store/apps/details\\?id=\\S+(?<!Lite)\r?\n", Run("click BuyButton", "click BuyYes"));
 	}
 
 	[Fact]

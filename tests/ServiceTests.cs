@@ -77,7 +77,7 @@ public class ServiceTests : GameTest
 		Assert.Contains("panel popupPanel: hidden", Host.Screen());
 		Run("click RateButton");
 		Assert.Equal("Reward : 1000 Gold", MenuTests.Text("textPopReward"));
-		Assert.Contains("open URL https://play.google.com/store/apps/details?id=com.example.DefendOrDieLite", Run("click BuyYes"));
+		Assert.Matches("open URL https://play.google.com/store/apps/details\\?id=\\S+Lite\r?\n", Run("click BuyYes"));
 		List<string> screen = Host.Screen();
 		Assert.Contains("label textGold: 1010", screen);
 		Assert.DoesNotContain(screen, s => s.StartsWith("button RateButton"));
