@@ -188,7 +188,9 @@ public static partial class Host
 		player.shieldSfx = Obj("shieldSfx", player.shield);
 		player.attackObj = Obj("attackObj", hero);
 		Body(player.attackObj, true, 0);
-		Box(player.attackObj, 1.4f, 2.8f, 0, 0, true, "Sword", "PBullet");
+		Box(player.attackObj, 1.4f, 0.6f, 0, 0, true, "Sword", "PBullet");
+		// The swings hold the Hit bone in front at an enemy's head, body and leg; the sword box reaches one of them.
+		Places(hero, "Hit", "AttackUp 1.3 1.35 AttackMid 1.3 0.4 AttackLow 1.3 -0.55 DAttackUp 1.3 1.35 DAttackMid 1.3 0.4 DAttackLow 1.3 -0.55");
 		player.atkUpSfx = Obj("atkUpSfx", hero);
 		player.lifeStealSfx = Obj("lifeStealSfx", hero);
 		player.caution = At(Obj("caution", hero, typeof(tk2dSprite)), 2f, 2.5f).GetComponent<tk2dSprite>();
@@ -369,7 +371,7 @@ public static partial class Host
 		e.headPart = Part("headPart", go, BodyPart.BODY_PART.Head, 0.7f, 0.9f, 0, 1.35f);
 		e.bodyPart = Part("bodyPart", go, BodyPart.BODY_PART.Body, 0.9f, 1f, 0, 0.4f);
 		e.underPart = Part("underPart", go, BodyPart.BODY_PART.Leg, 0.8f, 0.9f, 0, -0.55f);
-		At(Obj("Hit", go), -1f, 0.6f);
+		At(Obj("Hit", go), 0.8f, 0.6f);
 		if (type == MON_TYPE.RangeNormal) At(Obj("Weapon", go), -0.5f, 0.8f);
 		if (type == MON_TYPE.ShieldFix || type == MON_TYPE.ShieldMove)
 		{
@@ -385,6 +387,9 @@ public static partial class Host
 			e.weakPoint.GetComponent<WeakPoint>().fDeltaMax = 1.2f;
 		}
 		if (type == MON_TYPE.RangeNormal) return;
+		// Aiming draws the weapon back behind the enemy; the swing holds it just in front of it at the
+		// hero's upper, middle or lower body, where the hero running in meets it, the shield (ahead) first.
+		Places(go, "Hit", "AimHigh 0.8 1.4 AimMid 0.8 0.6 AimLow 0.8 -0.3 AttackHigh -0.2 1.4 AttackMid -0.2 0.6 AttackLow -0.2 -0.3");
 		// The weapon: a solid box the shield knocks away, with the part that flies off.
 		e.weapon = Obj("weapon", go, typeof(Weapon));
 		Body(e.weapon, false, 0);
@@ -392,6 +397,13 @@ public static partial class Host
 		Weapon w = e.weapon.GetComponent<Weapon>();
 		w.body = Obj("blade", e.weapon);
 		Body(w.body, false, 0);
+	}
+	/// <summary>Each clip in str ("clip x y clip x y ...") holds the bone at that local place while it plays.</summary>
+	static void Places(GameObject go, string strBone, string str)
+	{
+		string[] a = str.Split(' ');
+		for (int i = 0; i < a.Length; i += 3)
+			go.GetComponent<BoneAnimation>().listPlace.Add(new BoneAnimation.BonePlace { clip = a[i], bone = strBone, pos = new Vector3(F(a[i + 1]), F(a[i + 2]), 0) });
 	}
 	static BodyPart Part(string strName, GameObject enemy, BodyPart.BODY_PART part, float w, float h, float x, float y)
 	{

@@ -61,12 +61,22 @@ public class PlayTests : GameTest
 		Assert.Contains("sound clang", Run("wait 0.6"));
 		Assert.Equal(40f, Hero.fCurStamina);
 		Assert.Equal(0.4f, Pm.energyBar.value, 3);
-		// A swing blocked: the weapon is knocked away, and with the DR perk its enemy takes 20 % back.
-		Enemy e = Bring(MON_TYPE.MeleeNormal, 6f);
+		// A low swing at the lowered shield is blocked: the weapon is knocked away, and with the DR
+		// perk its enemy takes 20 % back. A high one goes over it and hurts, the weapon still in hand.
+		Enemy e = Bring(MON_TYPE.MeleePower, 6f);
+		e.nAtkWhere = 2;	// the height Init draws
 		GameObject weapon = e.weapon;
 		Assert.True(Until(() => weapon.tag == "Broken", 2));
 		Assert.Null(weapon.transform.parent);
 		Assert.Equal(e.fMaxHp - e.fDamage * 0.2f, e.fCurHp, 3);
+		Assert.Equal(50f, Hero.fCurStamina);
+		Run("wait 1");
+		float fHp = Hero.fCurHp;
+		e = Bring(MON_TYPE.MeleePower, 6f);
+		e.nAtkWhere = 0;
+		Assert.True(Until(() => Hero.fCurHp < fHp, 2));
+		Assert.Contains("sound unarmed crash", output.ToString());
+		Assert.Equal(e.transform, e.weapon.transform.parent);
 		Assert.Equal(50f, Hero.fCurStamina);
 		NoException();
 	}
@@ -76,10 +86,12 @@ public class PlayTests : GameTest
 	{
 		StartStage(0);
 		Run("press Stop", "wait 0.3");	// held: the hero stands and fights
-		Enemy e = Bring(MON_TYPE.MeleePower, 2.2f);
+		Enemy e = Bring(MON_TYPE.MeleePower, 1.5f);	// a hit shakes it some 0.7 back, still in reach
 		Run("click AtkMid", "wait 0.3");
-		Assert.Equal(e.fMaxHp - 100f, e.fCurHp);	// the body only, though the swing reaches all three parts
+		Assert.Equal(e.fMaxHp - 100f, e.fCurHp);	// the body only: a strike reaches one height
 		Assert.Contains("label DN0: -100 red", Screen());
+		Run("wait 0.3", "click AtkUp", "wait 0.3");
+		Assert.Equal(e.fMaxHp - 200f, e.fCurHp);	// then the head
 		e = Bring(MON_TYPE.RangeNormal, 2.2f);
 		Run("wait 0.3", "click AtkUp", "wait 0.3");
 		Assert.True(e.fCurHp <= 0);

@@ -121,7 +121,12 @@ public class StageTests : GameTest
 		Run("press Stop");
 		string strWhere = Line("enemy MeleePower").Split(' ').Last().Substring(3);
 		Assert.InRange(Val(Line("enemy MeleePower"), "x") - Val(Line("hero"), "x"), 4.5f, 5f);
+		Transform enemy = GameObject.Find("MeleePower(Clone)").transform, weapon = enemy.Find("weapon");
+		Assert.True(weapon.position.x > enemy.position.x);	// drawn back
 		Assert.True(Until(() => Line("enemy MeleePower").EndsWith(" Attack" + strWhere), 0.6f));
+		Run("wait 0.05");	// swung in front, at the height it aimed at
+		Assert.True(weapon.position.x < enemy.position.x);
+		Assert.Equal(new[] { 10.4f, 9.6f, 8.7f }[Array.IndexOf(new[] { "High", "Mid", "Low" }, strWhere)], weapon.position.y, 3);
 		Assert.True(Until(() => Line("enemy MeleePower").EndsWith(" Stand"), 0.6f));
 		// Three seconds after its swing it leaves the field, unhurt.
 		Run("wait 2.7");

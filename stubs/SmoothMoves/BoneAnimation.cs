@@ -1,5 +1,7 @@
 // Stand-in for the SmoothMoves bone animation component: blank clips of a fixed length on scaled
-// time, bone transforms found by name below the object, and the colour and texture state the game sets.
+// time that hold bones at the places the scene gives them, bone transforms found by name below the
+// object, and the colour and texture state the game sets.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +22,12 @@ namespace SmoothMoves
 		/// <summary>Bone textures swapped in by SwapBoneTexture ("atlas/texture"), until RestoreBoneTexture.</summary>
 		public readonly Dictionary<string, string> dicBoneTexture = new Dictionary<string, string>();
 
+		/// <summary>A bone that a clip holds at a local position while it plays.</summary>
+		[Serializable]
+		public class BonePlace { public string clip, bone; public Vector3 pos; }
+		/// <summary>Filled by the scene; Instantiate's copy keeps it. Bones no clip places stay where the scene put them.</summary>
+		public List<BonePlace> listPlace = new List<BonePlace>();
+
 		public bool isPlaying { get { return m_dicPlaying.Count > 0; } }
 		public bool IsPlaying(string name) { return m_dicPlaying.ContainsKey(name); }
 
@@ -30,11 +38,18 @@ namespace SmoothMoves
 			m_dicPlaying.TryGetValue(name, out t);
 			m_dicPlaying.Clear();
 			m_dicPlaying[name] = t;
+			Place(name);
 		}
 		/// <summary>Plays this clip alongside the others; a clip already playing goes on from where it is.</summary>
 		public void Blend(string name)
 		{
 			if (!m_dicPlaying.ContainsKey(name)) m_dicPlaying[name] = 0f;
+			Place(name);
+		}
+		void Place(string name)
+		{
+			foreach (BonePlace p in listPlace)
+				if (p.clip == name && GetBoneTransform(p.bone) != null) GetBoneTransform(p.bone).localPosition = p.pos;
 		}
 		public void Stop() { m_dicPlaying.Clear(); }
 
