@@ -116,6 +116,7 @@ public static partial class Host
 			if (toggle != null) list.Add("toggle " + go.name + ": " + (toggle.value ? "on" : "off"));
 			UIButton button = go.GetComponent<UIButton>();
 			if (button != null) list.Add("button " + go.name + ": " + (button.isEnabled ? "enabled" : "disabled"));
+			if (go.GetComponent<MainChar>() != null) list.Add("hero " + go.name + ": " + string.Join(" ", Array.FindAll(new[] { "Sit", "SitIdle" }, go.GetComponent<SmoothMoves.BoneAnimation>().IsPlaying)));
 		}
 		if (Engine.nLevel == 2) ScreenStage(list);
 		return list;

@@ -300,8 +300,7 @@ public static partial class Host
 	}
 
 	/// <summary>A chapter, numbered by its index. Lengths are in ChapterManager's distance (a tenth of a
-	/// world unit). The enemy and throw totals are the sums of their weights; fTotalBonus starts at 0,
-	/// as ChangeCurChapter adds the bonus weights to it.</summary>
+	/// world unit).</summary>
 	static ChapterInfo Chapter(float fLength, float fLvUpDist, int nArmor, string strNewMon, int nLv, float fCombo, float fFast, string strEnemy, string strThrow)
 	{
 		ChapterInfo ch = new ChapterInfo
@@ -317,8 +316,6 @@ public static partial class Host
 			fastDagger = new SpawnInfo { enemyPf = fFast > 0 ? s_dicPf["SpeedDagger"] : null, fSpawnRate = fFast },
 			listEnemy = Spawns(strEnemy), listThrowItem = Spawns(strThrow), listBonus = Spawns("BonusHp 1 BonusStm 1 BonusGold 2"),
 		};
-		foreach (SpawnInfo info in ch.listEnemy) ch.fTotalEnemyRate += info.fSpawnRate;
-		foreach (SpawnInfo info in ch.listThrowItem) ch.fTotalThrowRate += info.fSpawnRate;
 		return ch;
 	}
 	/// <summary>"Name weight Name weight ..." as spawn entries of those prefabs.</summary>
@@ -488,7 +485,8 @@ public static partial class Host
 		if (!pm) return;
 		MyPlayer p = pm.player;
 		list.Add("hero: hp " + Num(p.fCurHp) + "/" + Num(p.fMaxHp) + " stamina " + Num(p.fCurStamina) + "/" + Num(p.fMaxStamina) + At(p.transform.position));
-		list.Add("pet:" + At(pm.pet.transform.position) + ", shield:" + At(p.shield.transform.position));
+		float fAngle = p.shield.transform.eulerAngles.z;
+		list.Add("pet:" + At(pm.pet.transform.position) + ", shield:" + At(p.shield.transform.position) + " angle " + Num(fAngle > 180 ? fAngle - 360 : fAngle));
 		list.Add("camera:" + At(pm.m_cam.transform.position));
 		Color c = pm.chapterManager.skySprite.color;
 		list.Add("sky: color " + Num(c.r) + " " + Num(c.g) + " " + Num(c.b));

@@ -211,7 +211,7 @@ public class MainScene : MonoBehaviour
 		else
 			textTutorial.text = "On";
 
-		textProgress.text = Defines.MyProfile.g_data.fProgress.ToString() + "%";
+		textProgress.text = Defines.MyProfile.g_data.fProgress.ToString("G7") + "%";
 		
 		if( Defines.MyProfile.g_data.nLastChapter == 0 )
 		{

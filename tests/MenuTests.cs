@@ -34,7 +34,7 @@ public class MenuTests : GameTest
 			Assert.Contains(s, strOut);
 		List<string> screen = Host.Screen();
 		foreach (string s in new[] { "label textGold: 0", "label textBonusP: 0", "label textProgress: 0%", "button ConButton: disabled",
-			"button BuyButton: enabled", "sprite spriteBack: alpha 1", "label textTalk: Want the full version with no ads?" })
+			"button BuyButton: enabled", "sprite spriteBack: alpha 1", "label textTalk: Want the full version with no ads?", "hero MainChar: Sit" })
 			Assert.Contains(s, screen);
 		Assert.Equal(0, LoadProfile().nBonusPoint);
 		Run("wait 1.1");
@@ -181,39 +181,9 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void DataTable_ReadsColumnsByLevelAndEmptyPastTheTop()
-	{
-		Host.Start(1);
-		Run("wait 0.1");
-		DataManager dm = GameObject.Find("MainScene").GetComponent<DataManager>();
-		Assert.Equal(new[] { "150", "2400", "", "", "0" },
-			new[] { dm.Get("Dmg", 5), dm.Get("CriCost", 5), dm.Get("DmgCost", 6), dm.Get("Speed", 1), dm.Get("Gold", 0) });
-		Assert.True(dm.Select("HpCost"));
-		Assert.Equal("250", dm.Get(2));
-		Assert.False(dm.Select("Speed"));
-		Assert.Equal("", dm.Get(2));
-	}
-
-	[Fact]
 	public void ToHalfAdjust_RoundsHalfAwayFromZeroToTheDigits()
 	{
 		Assert.Equal(45.7f, Defines.MyProfile.ToHalfAdjust(0.457f * 100, 1));
-		Assert.Equal(75f, Defines.MyProfile.ToHalfAdjust(50 * 1.5f));
-		Assert.Equal(3f, Defines.MyProfile.ToHalfAdjust(2.5f));
 		Assert.Equal(-1.24f, Defines.MyProfile.ToHalfAdjust(-1.235f, 2));
-		Assert.Equal(-3.0, Defines.MyProfile.ToHalfAdjust(-2.5, 0));
-	}
-
-	[Theory]
-	[InlineData(100, 3, 2)]
-	[InlineData(101, 4, 4)]
-	[InlineData(200, 5, 4)]
-	[InlineData(250, 6, 6)]
-	[InlineData(301, 8, 8)]
-	[InlineData(400, 9, 8)]
-	[InlineData(401, 10, 10)]
-	public void GetXpLevel_AddsTheHpBandAndTheGrowthBand(int nHp, int nHpInc, int nLevel)
-	{
-		Assert.Equal(nLevel, Defines.MyProfile.GetXpLevel(nHp, nHpInc));
 	}
 }

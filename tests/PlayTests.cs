@@ -44,14 +44,14 @@ public class PlayTests : GameTest
 		Run("drag 900 300 900 700");	// the right half is the attack buttons' area
 		Assert.Equal(fY, Hero.shield.transform.position.y);
 		Run("drag 300 300 300 700");
-		Assert.Contains("shield: x " + Math.Round(Hero.transform.position.x + 0.8f, 2) + " y 10.2", Screen());
+		Assert.Contains("shield: x " + Math.Round(Hero.transform.position.x + 0.8f, 2) + " y 10.2 angle 50", Screen());	// at its raised rest
 		// Raised, it takes an arrow falling from behind its middle: knocked away.
 		Throw("Arrow", 0.75f, 3f, 0f, -1f);
 		Assert.Contains("sound arrow knocked", Run("wait 0.2"));
 		Assert.Equal(10f, Hero.fCurStamina);
-		Assert.NotEqual(50f, Hero.shield.transform.eulerAngles.z, 0);	// tilting off its raised rest
+		Assert.Contains(Host.Screen(), l => l.StartsWith("pet:") && !l.EndsWith(" angle 50"));	// tilting off it
 		Run("drag 300 700 300 300", "wait 0.4");
-		Assert.Equal(0f, Hero.shield.transform.eulerAngles.z);
+		Assert.Contains(Host.Screen(), l => l.StartsWith("pet:") && l.EndsWith(" angle 0"));
 		GameObject arrow = Throw("Arrow", 6f, 0.6f);
 		Assert.Contains("sound arrow stuck", Run("wait 0.4"));
 		Assert.Equal(Hero.shield.transform, arrow.transform.parent);

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads interstitial. There is no ad network here: a blank ad loads at
-// once (AdLoaded), and Show shows it and closes it (AdClosed); each step is printed.
+// once (AdLoaded), and Show shows it; the player closes it on the next frame (AdClosed). Each step is
+// printed.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -28,8 +29,11 @@ namespace GoogleMobileAds.Api
 			if (m_bDestroyed || !m_bLoaded) { Console.WriteLine("ad interstitial: not loaded"); return; }
 			m_bLoaded = false;
 			Console.WriteLine("ad interstitial: shown");
-			Console.WriteLine("ad interstitial: closed");
-			if (AdClosed != null) AdClosed(this, EventArgs.Empty);
+			UnityEngine.Engine.NextFrame(() =>
+			{
+				Console.WriteLine("ad interstitial: closed");
+				if (AdClosed != null) AdClosed(this, EventArgs.Empty);
+			});
 		}
 		public void Destroy()
 		{

@@ -88,13 +88,14 @@ public class UIToggle : MonoBehaviour
 
 	[SerializeField] bool m_bValue;
 
-	/// <summary>Every set, even to the same value, calls eventReceiver's functionName(bool); turning
-	/// one on first turns off (with their own calls) the others of its group that are on.</summary>
+	/// <summary>A change of value calls eventReceiver's functionName(bool); turning one on first turns
+	/// off (with their own calls) the others of its group that are on.</summary>
 	public bool value
 	{
 		get { return m_bValue; }
 		set
 		{
+			if (value == m_bValue) return;
 			if (value && group != 0)
 				foreach (GameObject go in Engine.Objects)
 					foreach (UIToggle other in go.GetComponents<UIToggle>())

@@ -19,7 +19,6 @@ public static class NGUITools
 		}
 		s_source.clip = clip;
 		s_source.volume = volume;
-		s_source.pitch = pitch;
 		s_source.loop = false;
 		s_source.Play();
 		return s_source;

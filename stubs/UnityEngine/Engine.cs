@@ -28,6 +28,11 @@ namespace UnityEngine
 		static List<Coroutine> s_listRoutine = new List<Coroutine>();
 		class Doomed { public Object obj; public double at; }
 		static List<Doomed> s_listDoomed = new List<Doomed>();
+		static List<Action> s_listNext = new List<Action>();
+
+		/// <summary>Runs a at the start of the next frame (a plug-in's callback that comes later, as an
+		/// ad's close); a scene load drops it, as it drops the Invokes.</summary>
+		internal static void NextFrame(Action a) { s_listNext.Add(a); }
 
 		/// <summary>Every live object of the scene, in build order.</summary>
 		public static List<GameObject> Objects { get { s_listObj.RemoveAll(o => o.m_bDestroyed); return new List<GameObject>(s_listObj); } }
@@ -43,6 +48,7 @@ namespace UnityEngine
 			s_listInv.Clear();
 			s_listRoutine.Clear();
 			s_listDoomed.Clear();
+			s_listNext.Clear();
 			s_fFixedAcc = 0f;
 			Physics2D.s_dicContact.Clear();
 			s_nPendingLevel = -1;
@@ -70,6 +76,9 @@ namespace UnityEngine
 			s_fDelta = fFrameTime * s_fTimeScale;
 			s_fTime += s_fDelta;
 			s_fRealTime += fFrameTime;
+			List<Action> listNext = s_listNext;
+			s_listNext = new List<Action>();
+			foreach (Action a in listNext) a();
 			foreach (MonoBehaviour mb in Live())
 				if (!mb.m_bStarted) { mb.m_bStarted = true; Call(mb, "Start", null); }
 			s_fFixedAcc += s_fDelta;
