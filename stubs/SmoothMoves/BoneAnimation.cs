@@ -49,7 +49,10 @@ namespace SmoothMoves
 		void Place(string name)
 		{
 			foreach (BonePlace p in listPlace)
-				if (p.clip == name && GetBoneTransform(p.bone) != null) GetBoneTransform(p.bone).localPosition = p.pos;
+			{
+				Transform bone = p.clip == name ? GetBoneTransform(p.bone) : null;
+				if (bone != null) bone.localPosition = p.pos;
+			}
 		}
 		public void Stop() { m_dicPlaying.Clear(); }
 
