@@ -67,7 +67,7 @@ public class MenuTests : GameTest
 	{
 		SaveProfile(d => { d.nGold = 2050; d.nDmgLv = 4; });
 		Host.Start(1);
-		Run("click Upgrade");
+		Run("wait 0.1", "click Upgrade");	// the table is read at the menu's first frame
 		List<string> screen = Host.Screen();
 		foreach (string s in new[] { "panel upgradePanel: shown", "label textDmg: 130", "label textDmgCost: 2000", "button addDmg: enabled",
 			"label textHealth: 100", "label textHealthCost: 100", "label textGE: 0 %", "label textGECost: 150", "label textCrit: 0 %" })
