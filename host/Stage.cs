@@ -190,7 +190,7 @@ public static partial class Host
 		Body(player.attackObj, true, 0);
 		Box(player.attackObj, 1.4f, 0.6f, 0, 0, true, "Sword", "PBullet");
 		// The swings hold the Hit bone in front at an enemy's head, body and leg; the sword box reaches one of them.
-		Places(hero, "Hit", "AttackUp 1.3 1.35 AttackMid 1.3 0.4 AttackLow 1.3 -0.55 DAttackUp 1.3 1.35 DAttackMid 1.3 0.4 DAttackLow 1.3 -0.55");
+		foreach (string strD in new[] { "", "D" }) Places(hero, "Hit", strD + "AttackUp 1.3 1.35 " + strD + "AttackMid 1.3 0.4 " + strD + "AttackLow 1.3 -0.55");
 		player.atkUpSfx = Obj("atkUpSfx", hero);
 		player.lifeStealSfx = Obj("lifeStealSfx", hero);
 		player.caution = At(Obj("caution", hero, typeof(tk2dSprite)), 2f, 2.5f).GetComponent<tk2dSprite>();
