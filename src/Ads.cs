@@ -12,8 +12,9 @@ public class Ads: MonoBehaviour
 	
 	public void InitBanner()
 	{
-		// Creates and requests a smart banner at the bottom. Each call makes a new view without
-		// destroying the old one.
+		// Creates and requests a smart banner at the bottom, in place of the one an earlier call made.
+		if(m_banner != null)
+			m_banner.Destroy();
 		m_banner = new BannerView("YOUR_AD_UNIT_ID", AdSize.SmartBanner, AdPosition.Bottom);
 
 		AdRequest request = new AdRequest.Builder().Build();

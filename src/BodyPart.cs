@@ -36,7 +36,6 @@ public class BodyPart : MonoBehaviour {
             // Hits on a dead enemy are ignored. The 0.01 margin absorbs float leftovers.
             if(enemy.fCurHp > 0.01f)
             {
-                Defines.MyProfile.gSoundManager.PlaySound(5);
                 Bullet bullet = other.gameObject.GetComponentInParent<Bullet>();
 
                 if( partType == BODY_PART.Shield )

@@ -84,11 +84,9 @@ public class BonusObj : MonoBehaviour {
             case Defines.BONUS_TYPE.GOLD:
 				Defines.MyProfile.g_manager.PlaySfx(Defines.BONUS_TYPE.GOLD, vPos);
                 Defines.MyProfile.gSoundManager.PlaySound(8);
-                // Gold is added twice: fValue here, then fValue plus fLvValue times nEnemyLv
-                // below.
-                Defines.MyProfile.g_manager.ShowDN((Vector2)gameObject.transform.position, (float)Defines.MyProfile.g_manager.AddGold((int)fValue), Defines.NotifierType.Type_bounce, Defines.NotifierCate.Cate_Gold, false);
+                // Gold is fValue plus fLvValue times nEnemyLv, added once and shown as paid.
                 int nExtra = (int)fValue + ((int)fLvValue * Defines.MyProfile.nEnemyLv);
-                Defines.MyProfile.g_manager.AddGold(nExtra);
+                Defines.MyProfile.g_manager.ShowDN((Vector2)gameObject.transform.position, (float)Defines.MyProfile.g_manager.AddGold(nExtra), Defines.NotifierType.Type_bounce, Defines.NotifierCate.Cate_Gold, false);
                 break;
                 
         }

@@ -201,16 +201,14 @@ public class Bullet : MonoBehaviour {
             body.gravityScale = m_gravity;
         }
 
-        body.velocity.Normalize();
-        body.velocity *= fSpeed;
+        body.velocity = body.velocity.normalized * m_speed;
     }
 
     public void Toss(Vector3 vStart, Vector3 vDest)
     {
         body.gravityScale = m_gravity;
         m_dest = vDest;
-        // Uses m_vStart left from an earlier Shoot(start, dest). The vStart argument is not
-        // stored.
+        m_vStart = vStart;
         m_direction = m_dest - m_vStart;
         m_direction.Normalize();
         Vector2 vel = new Vector2(m_direction.x, m_direction.y);

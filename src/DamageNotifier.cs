@@ -275,7 +275,7 @@ public class DamageNotifier : MonoBehaviour {
 					vDir.Normalize();
 					
 					gameObject.rigidbody2D.gravityScale = 0;
-					gameObject.rigidbody2D.velocity = vDir;
+					gameObject.rigidbody2D.velocity = vDir * fSpeed;
 			}
 				break;
 			case Defines.NotifierType.Type_bounceLG:
@@ -285,7 +285,7 @@ public class DamageNotifier : MonoBehaviour {
 					
 					gameObject.rigidbody2D.gravityScale = 0.3f;
 					gameObject.rigidbody2D.velocity = vDir;
-					gameObject.rigidbody2D.velocity = vDir;
+					gameObject.rigidbody2D.velocity = vDir * fSpeed;
 			}
 				break;
 			case Defines.NotifierType.Type_bounce:

@@ -159,7 +159,7 @@ public class Enemy : MonoBehaviour {
 		
 		// Reseeds Unity's global generator from its own output, which changes the random sequence
 		// for every other caller in the game as well.
-		UnityEngine.Random.seed = UnityEngine.Random.Range(0, 256);
+		UnityEngine.Random.seed = UnityEngine.Random.Range(int.MinValue, int.MaxValue);
 		// The integer Range excludes its upper bound, so this gives 0, 1 or 2; the value -1
 		// described on the field is never produced here.
 		nAtkWhere = UnityEngine.Random.Range(0, 3);
@@ -219,9 +219,7 @@ public class Enemy : MonoBehaviour {
 		if(nArmorPart == 0 || anim == null)
 			return;
 			
-		// Range(0, 2) gives only 0 or 1, so the Leg case below is never selected and under armour
-		// comes only from the other cases' choices.
-		int nRand = UnityEngine.Random.Range(0, 2);		// 0 = normal, 1 = special
+		int nRand = UnityEngine.Random.Range(0, 3);		// 0 = normal, 1 = special
 		// The previous flags are kept so textures are swapped or restored only for pieces whose
 		// armour state changed since the last spawn.
 		headPart.bLastArmor = headPart.bArmor;
@@ -658,10 +656,9 @@ public class Enemy : MonoBehaviour {
 			
 			Vector3 offset = Vector3.left;
 			
-			// m_fShakeAccum is above zero here, so the ratio is defined; it is at least 1 while
-			// shaking, making the factor zero or negative, and sin(accum * 450) flips the sign
+			// The factor fades from 1 to 0 over the shake, and sin(accum * 450) flips the sign
 			// each few frames.
-			float fDestroyFactor = 1f - (m_fShakeDuration / m_fShakeAccum);
+			float fDestroyFactor = 1f - (m_fShakeAccum / m_fShakeDuration);
 			float decay = (Mathf.Sin(m_fShakeAccum*450)) * fDestroyFactor;
 			
 			offset *= decay * 0.03f;

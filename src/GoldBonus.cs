@@ -129,7 +129,7 @@ public class GoldBonus : MonoBehaviour {
 
             this.gameObject.rigidbody2D.fixedAngle = false;
             this.gameObject.rigidbody2D.AddForce(dir * fPower);
-            this.gameObject.rigidbody2D.AddTorque(fPower, ForceMode2D.Impulse);
+            this.gameObject.rigidbody2D.AddTorque(fTorquePow, ForceMode2D.Impulse);
             this.gameObject.rigidbody2D.gravityScale = 1.0f;
 
             int nRealGold = (int)((float)nGold * fScale);

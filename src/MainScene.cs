@@ -611,7 +611,8 @@ public class MainScene : MonoBehaviour
 
 		// Cancels the pending hint cycle so the credit line is not overwritten before
 		// fTalkShowTime.
-		CancelInvoke();
+		CancelInvoke("HideTalk");
+		CancelInvoke("ShowTalk");
 		
 		textTalk.text = Localization.Get("DEV");
 		

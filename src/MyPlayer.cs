@@ -213,9 +213,8 @@ public class MyPlayer : MonoBehaviour {
 			return;
 		}
 		// Movement reads the shared Defines.MyProfile.fSpeed, so every speed change elsewhere
-		// (dash, stop, defend, death) takes effect here. It scales by fixedDeltaTime inside
-		// Update, so the step per frame does not follow the real frame time.
-		Vector3 vMove = Vector3.right * (Defines.MyProfile.fSpeed * Time.fixedDeltaTime);
+		// (dash, stop, defend, death) takes effect here, in units a second.
+		Vector3 vMove = Vector3.right * (Defines.MyProfile.fSpeed * Time.deltaTime);
 		transform.Translate(vMove);
 		
 		if(bAttack) {
@@ -811,7 +810,7 @@ public class MyPlayer : MonoBehaviour {
 			Defines.MyProfile.fSpeed = fSpeed;
 			strDefaultAni = Defines.MyProfile.gStrGlobal.strMove;
 			if(anim.IsPlaying(strAtk1) || anim.IsPlaying(strAtk2) || anim.IsPlaying(strAtk3)) {
-				strStackedAni = "Stop";
+				strStackedAni = strDefaultAni;
 			} else {
 				PlayAni(strDefaultAni);
 			}
@@ -830,6 +829,7 @@ public class MyPlayer : MonoBehaviour {
         attackObj.transform.position = hitTransform.position;
         attackObj.transform.rotation = hitTransform.rotation;
 		attackObj.collider2D.enabled = true;
+		CancelInvoke("AttackOff");
 		Invoke("AttackOff", 0.4f);
 	}
 	

@@ -785,8 +785,9 @@ public class PlayManager : MonoBehaviour
     {
         if(OptionPanel.activeInHierarchy)
         {
-            Time.timeScale = 1;
-            bTutorial = false;
+            // A tutorial left showing goes on paused.
+            bTutorial = talkBox.activeSelf;
+            Pause(bTutorial);
 
             OptionPanel.SetActive(false);
         }
@@ -814,8 +815,8 @@ public class PlayManager : MonoBehaviour
 
     public void OnClose()
     {
-        Time.timeScale = 1;
-        bTutorial = false;
+        bTutorial = talkBox.activeSelf;
+        Pause(bTutorial);
 
         OptionPanel.SetActive(false);
     }

@@ -31,9 +31,9 @@ public class Shield : MonoBehaviour
 		{
 			fShakeAccum += Time.deltaTime;
 
-			// Ratio of duration over elapsed time, so the shake amplitude changes as the
+			// Elapsed time over duration, so the shake fades from full to none as the
 			// accumulator approaches fShakeDuration.
-			float multi = 1 - fShakeDuration / fShakeAccum;		//0에서 1로 갈수록 덜 흔들리게..
+			float multi = 1 - fShakeAccum / fShakeDuration;		//0에서 1로 갈수록 덜 흔들리게..
 
 			// Sin takes radians here, so the factor 360 makes the tilt oscillate quickly rather
 			// than once per second.

@@ -66,12 +66,10 @@ public class Weapon : MonoBehaviour
 		enemy.weapon = gameObject;
 		enemy.bWeaponGrab = true;
 
-		// Position is reset before reparenting, so the weapon ends at the world origin in its new
-		// parent's space.
+		gameObject.transform.parent = enemy.gameObject.transform;
 		gameObject.transform.position = Vector3.zero;
 		gameObject.transform.localPosition = Vector3.zero;
 		gameObject.transform.localRotation = Quaternion.identity;
-		gameObject.transform.parent = enemy.gameObject.transform;
 		gameObject.rigidbody2D.gravityScale = 0.0f;
 		gameObject.layer = LayerMask.NameToLayer( "Weapon" );
 		gameObject.tag = "Weapon";

@@ -3,6 +3,7 @@
 // chapters bring only now and then, the test brings it in as the chapters do (an enemy from its
 // pool, a projectile or an item from the stage's prefabs), in front of the hero.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Defines;
@@ -47,7 +48,14 @@ public class PlayTests : GameTest
 		Assert.Contains("shield: x " + Math.Round(Hero.transform.position.x + 0.8f, 2) + " y 10.2 angle 50", Screen());	// at its raised rest
 		// Raised, it takes an arrow falling from behind its middle: knocked away.
 		Throw("Arrow", 0.75f, 3f, 0f, -1f);
-		Assert.Contains("sound arrow knocked", Run("wait 0.2"));
+		float fTilt = Hero.shield.GetComponent<Shield>().fTiltMax;
+		string s = "";
+		for (int i = 0; i < 12; i++)	// it tilts off its rest, never past fTiltMax
+		{
+			s += Run("wait 0.0167");
+			Assert.InRange(float.Parse(Regex.Match(Screen(), "shield: .* angle (-?[\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 50 - fTilt, 50 + fTilt);
+		}
+		Assert.Contains("sound arrow knocked", s);
 		Assert.Equal(10f, Hero.fCurStamina);
 		Assert.Contains(Host.Screen(), l => l.StartsWith("pet:") && !l.EndsWith(" angle 50"));	// tilting off it
 		Run("drag 300 700 300 300", "wait 0.4");
@@ -78,6 +86,9 @@ public class PlayTests : GameTest
 		Assert.Contains("sound unarmed crash", output.ToString());
 		Assert.Equal(e.transform, e.weapon.transform.parent);
 		Assert.Equal(50f, Hero.fCurStamina);
+		// The soldier whose weapon was knocked away holds it again when the pool sends it back.
+		while (Bring(MON_TYPE.MeleePower, 20f).weapon != weapon) { }
+		Assert.Equal(weapon.transform.parent.position, weapon.transform.position);
 		NoException();
 	}
 
@@ -86,7 +97,7 @@ public class PlayTests : GameTest
 	{
 		StartStage(0);
 		Run("press Stop", "wait 0.3");	// held: the hero stands and fights
-		Enemy e = Bring(MON_TYPE.MeleePower, 1.5f);	// a hit shakes it some 0.7 back, still in reach
+		Enemy e = Bring(MON_TYPE.MeleePower, 1.5f);	// a hit shakes it in place
 		Run("click AtkMid", "wait 0.3");
 		Assert.Equal(e.fMaxHp - 100f, e.fCurHp);	// the body only: a strike reaches one height
 		Assert.Contains("label DN0: -100 red", Screen());
@@ -187,8 +198,12 @@ public class PlayTests : GameTest
 			Run("touch " + m.Groups[1] + " " + m.Groups[2]);
 			int nLv = MyProfile.nEnemyLv;
 			if (b.type == BONUS_TYPE.HP) Assert.Equal(fHp + 20f + nLv, Hero.fCurHp);	// 20 and 1 a level
-			else if (b.type == BONUS_TYPE.STM) Assert.Equal(fStm + 30f, Hero.fCurStamina);
-			else Assert.Equal(nGold + 20 + nLv, MyProfile.g_data.nGold);	// 10, then 10 and 1 a level
+			else if (b.type == BONUS_TYPE.STM) Assert.Equal(Math.Min(fStm + 30f, Hero.fMaxStamina), Hero.fCurStamina);
+			else
+			{
+				Assert.Equal(nGold + 10 + nLv, MyProfile.g_data.nGold);	// 10 and 1 a level, shown as paid
+				Assert.Matches("(?m)^label DN\\d: \\+" + (10 + nLv) + " yellow$", Screen());
+			}
 			if (!strSeen.Contains(b.type.ToString()[0])) strSeen += b.type.ToString()[0];
 			Run("wait 3");
 		}
@@ -214,7 +229,7 @@ public class PlayTests : GameTest
 	public void GoldCoin_PaysByTheShieldSwing()
 	{
 		// Still, 1x; struck during a short swing 1.3x; during a long one 1.5x (6 gold: 6, 7, 9).
-		foreach (var c in new[] { Tuple.Create("wait 0.5", 6), Tuple.Create("wait 0.2", 7), Tuple.Create("wait 0.17", 9) })
+		foreach (var c in new[] { Tuple.Create("wait 0.5", 6), Tuple.Create("wait 0.25", 7), Tuple.Create("wait 0.2", 9) })
 		{
 			MyProfile.g_data.nGold = 0;
 			StartStage(0);
@@ -232,6 +247,8 @@ public class PlayTests : GameTest
 		MyProfile.g_data.fMaxHp = 30;
 		StartStage(1);
 		Assert.True(Until(() => Hero.fCurHp < 30, 20));
+		DamageNotifier dn = Pm.listMyDNotifier.First(n => n.gameObject.activeSelf);	// the damage bounces off up-left
+		Assert.Equal((Vector2.up - Vector2.right).normalized * dn.fSpeed, dn.rigidbody2D.velocity);
 		Color c = Pm.spriteBack.color;
 		Assert.Equal(new Color(1, 0, 0, c.a), c);
 		Assert.Equal(Hero.fCurHp / 30f, Pm.HpBar.value);
@@ -291,10 +308,11 @@ public class PlayTests : GameTest
 				Assert.True(popup.activeSelf);
 				Run("wait 1", "touch 600 400");
 			}
+			Assert.Equal(0, MyProfile.g_data.nGold);	// reset; items still on the field may pay before the save
 			Assert.True(Until(() => Engine.nLevel == 1, 3.2f));
 			Assert.Contains("ad interstitial: shown", output.ToString());
 			d = MenuTests.LoadProfile();
-			Assert.Equal(new[] { nCleared + 1, nCleared < 3 ? 2 : 1, 0, 0 }, new[] { d.nClearCount, d.nBonusPoint, d.nGold, d.nLastChapter });
+			Assert.Equal(new[] { nCleared + 1, nCleared < 3 ? 2 : 1, 0 }, new[] { d.nClearCount, d.nBonusPoint, d.nLastChapter });
 			Assert.Equal(100f, d.fMaxHp);
 		}
 		NoException();
@@ -338,15 +356,16 @@ public class PlayTests : GameTest
 		Run("click continueButton");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(Pm.talkBox.activeSelf);
-		Assert.True(Until(() => Pm.talkBox.activeSelf, 2));	// 1: the shield, with the sweeping pointer
+		Assert.True(Until(() => Pm.talkBox.activeSelf, 3));	// 1: the shield, with the sweeping pointer
 		Assert.Contains("label textTuto: Drag up and down", Screen());
 		Vector3 v = Pm.pointMark.transform.position;
 		Run("wait 0.5");
 		Assert.NotEqual(v, Pm.pointMark.transform.position);
 		Run("wait 0.8", "click continueButton");
-		Assert.True(Until(() => Pm.talkBox.activeSelf, 6));	// the new monster, marked
+		Assert.True(Until(() => Pm.talkBox.activeSelf, 8));	// the new monster, marked
 		Assert.Contains("label textTuto: Swordsman", Screen());
 		Assert.True(Pm.arrowMark.gameObject.activeSelf);
+		Run("wait 1.3", "click continueButton");
 		// Chapter 1 brings 2 and 3, which ends the chapter tutorials.
 		StartStage(1, 1, false);
 		Assert.True(Until(() => Pm.talkBox.activeSelf, 1));
@@ -374,11 +393,11 @@ public class PlayTests : GameTest
 		float fX = Hero.transform.position.x;
 		Run("wait 0.5");
 		Assert.Equal(fX, Hero.transform.position.x);
-		Run("release Stop", "wait 0.5");
-		Assert.True(Hero.transform.position.x > fX + 2.9f);
+		Run("release Stop", "wait 0.3");
+		Assert.True(Hero.transform.position.x > fX + 1.4f);
 		fX = Hero.transform.position.x;
 		Run("press Dash");	// the run speed, for as long as the dash lasts (it ends the same frame)
-		Assert.Equal(fX + Hero.fRunSpeed * Time.fixedDeltaTime, Hero.transform.position.x, 3);
+		Assert.Equal(fX + Hero.fRunSpeed * Time.deltaTime, Hero.transform.position.x, 3);
 		Run("release Dash", "wait 0.5");
 		Assert.Equal(Hero.fSpeed, MyProfile.fSpeed);
 		BoneAnimation anim = Hero.GetComponent<BoneAnimation>();

@@ -31,11 +31,11 @@ public class StageTests : GameTest
 			"label textMaxHp: / 100", "slider HpBar: 1", "slider energyBar: 0", "ground land0: x 0 uv 0.01" })
 			Assert.Contains(s, screen);
 		Assert.StartsWith("label textNotice: Chapter 3", Line("label textNotice"));
-		Run("wait 2.1");
-		// The sky has moved 3/13 of the way to the end sky; the hero runs 6 a second, the camera 12 ahead.
+		Run("wait 2.2");
+		// The sky has moved 3/13 of the way to the end sky; the hero runs 5 a second, the camera 12 ahead.
 		Assert.Equal("sky: color 0.86 0.84 0.91", Line("sky"));
 		float x = Val(Line("hero"), "x");
-		Assert.InRange(x, 12.5f, 13.8f);
+		Assert.InRange(x, 10.5f, 11.5f);
 		Assert.Equal(x + 12, Val(Line("camera"), "x"), 2);
 		Assert.Equal(27 + (int)x / 10f, Val(Line("label textDist"), "textDist:"), 2);
 		// Past 3 (the chapter's fLvUpDist) the enemies level up.
@@ -43,7 +43,7 @@ public class StageTests : GameTest
 		Assert.InRange(Val(Line("label textDist"), "textDist:"), 30.1f, 30.7f);
 		// Past the first piece's middle, the piece behind moves 40.75 ahead of the other; both scroll.
 		Assert.True(Until(() => Line("ground land0: x 81.5") != null, 5));
-		Assert.InRange(Val(Line("ground land0"), "uv"), 0.3f, 0.4f);
+		Assert.InRange(Val(Line("ground land0"), "uv"), 0.35f, 0.45f);
 		Assert.Equal(Val(Line("ground land0"), "uv"), Val(Line("ground land1"), "uv"));
 		// The dash enemy was blocked (energy) and ran into the hero (HP); the gauges show both.
 		string strHero = Line("hero");
@@ -120,7 +120,7 @@ public class StageTests : GameTest
 		Assert.True(Until(() => (Line("enemy MeleePower") ?? "").Contains(" Aim"), 8));
 		Run("press Stop");
 		string strWhere = Line("enemy MeleePower").Split(' ').Last().Substring(3);
-		Assert.InRange(Val(Line("enemy MeleePower"), "x") - Val(Line("hero"), "x"), 4.5f, 5f);
+		Assert.InRange(Val(Line("enemy MeleePower"), "x") - Val(Line("hero"), "x"), 4.5f, 5.001f);
 		Transform enemy = GameObject.Find("MeleePower(Clone)").transform, weapon = enemy.Find("weapon");
 		Assert.True(weapon.position.x > enemy.position.x);	// drawn back
 		Assert.True(Until(() => Line("enemy MeleePower").EndsWith(" Attack" + strWhere), 0.6f));
@@ -200,9 +200,9 @@ public class StageTests : GameTest
 		Run("wait 1.1");
 		Assert.Contains("achievement YOUR_ACHIEVEMENT_ID_A2: 100%", output.ToString());
 		Assert.StartsWith("label textNotice: Achievement: Reached chapter 6!", Line("label textNotice"));
-		Assert.True(Until(() => Line("enemy ShieldFix") != null, 3));
+		Assert.True(Until(() => Line("enemy ShieldFix") != null, 4));
 		// The low gold items meet the hero on the way.
-		Assert.True(Until(() => MyProfile.g_data.nGold > nGold, 3));
+		Assert.True(Until(() => MyProfile.g_data.nGold > nGold, 4));
 		// Chapter 12, the last, unlocks A3 as it begins.
 		StartStage(12);
 		Assert.Contains("achievement YOUR_ACHIEVEMENT_ID_A3: 100%", Run("wait 1.1"));

@@ -161,12 +161,12 @@ namespace Defines
 
         public void Play(bool bLoop)
         {
-            // This overload only plays when an earlier Play() has left a source. It ignores bLoop
-            // and always sets loop to true.
-            if (clip != null && curSource != null )
+            if (clip != null)
             {
                 curSource = NGUITools.PlaySound(clip, MyProfile.BgmMgr.soundVolume, fPitch);
-                curSource.loop = true;
+                if (curSource == null)
+                    return;
+                curSource.loop = bLoop;
                 curSource.Play();
             }
         }
@@ -204,9 +204,9 @@ namespace Defines
 
         public void Play(int nID)
 		{
-            // Play requires exactly one loaded clip. Any other count, including zero, only logs an
-            // error and leaves the music unchanged.
-            if (bgmList.Count == 1)
+            // Play requires the track to be loaded. Otherwise it only logs an error and leaves the
+            // music unchanged.
+            if (nID < bgmList.Count)
             {
                 // Asking for the track that is already playing does nothing, so it does not
                 // restart from the beginning.
@@ -607,10 +607,6 @@ namespace Defines
                 }
                 else
                 {
-                    // IsEnd switches to Standing itself. The caller's SetState then runs a second
-                    // time, and in Dying this replaces Standing with Dead.
-                    SetState(STATE.Standing);
-
                     return true;
                 }
             }
@@ -655,8 +651,7 @@ namespace Defines
                     break;
 
                 case STATE.Dying:
-                    // Waits on "Hit", not the "Die" clip that SetState started.
-                    if (IsEnd("Hit"))
+                    if (IsEnd("Die"))
                     {
                         SetState(STATE.Dead);
                     }

@@ -11,7 +11,7 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		public Vector2 velocity;
+		public Vector2 velocity { get; set; }
 		public float angularVelocity;
 		public float gravityScale = 1f;
 		public float mass = 1f;
