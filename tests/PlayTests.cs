@@ -3,7 +3,6 @@
 // chapters bring only now and then, the test brings it in as the chapters do (an enemy from its
 // pool, a projectile or an item from the stage's prefabs), in front of the hero.
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Defines;
@@ -53,7 +52,7 @@ public class PlayTests : GameTest
 		for (int i = 0; i < 12; i++)	// it tilts off its rest, never past fTiltMax
 		{
 			s += Run("wait 0.0167");
-			Assert.InRange(float.Parse(Regex.Match(Screen(), "shield: .* angle (-?[\\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 50 - fTilt, 50 + fTilt);
+			Assert.InRange(StageTests.Val(Host.Screen().First(l => l.StartsWith("pet:")), "angle"), 50 - fTilt, 50 + fTilt);
 		}
 		Assert.Contains("sound arrow knocked", s);
 		Assert.Equal(10f, Hero.fCurStamina);

@@ -14,7 +14,7 @@ public class StageTests : GameTest
 	/// <summary>The first screen line that starts so, or null.</summary>
 	static string Line(string strStart) { return Host.Screen().FirstOrDefault(s => s.StartsWith(strStart)); }
 	/// <summary>The number after the word strKey in a screen line ("hp 80/100" gives 80).</summary>
-	static float Val(string strLine, string strKey)
+	internal static float Val(string strLine, string strKey)
 	{
 		string[] a = strLine.Split(' ');
 		return float.Parse(a[Array.IndexOf(a, strKey) + 1].Split('/')[0], CultureInfo.InvariantCulture);
