@@ -4,13 +4,13 @@ using System;
 
 namespace Defines
 {
+    /// <summary>
+    /// Chapter tuning record. It only holds values; the spawn code that reads these fields does
+    /// the range checks and picks.
+    /// </summary>
     [System.Serializable]
     public class ChapterInfo
     {
-        /// <summary>
-        /// Chapter tuning record. It only holds values; the spawn code that reads these fields does
-        /// the range checks and picks.
-        /// </summary>
         public int nID = 0;
         /// <summary>
         /// Each Min/Max pair bounds a random combo interval in seconds and expects Min &lt;= Max,
@@ -78,27 +78,26 @@ namespace Defines
         public float fTotalBonus;
     };
 
+    /// <summary>
+    /// One weighted spawn entry. fSpawnRate is a weight relative to the chapter's total for the
+    /// same list, not a probability.
+    /// </summary>
     [System.Serializable]
     public class SpawnInfo
     {
-        /// <summary>
-        /// One weighted spawn entry. fSpawnRate is a weight relative to the chapter's total for the
-        /// same list, not a probability.
-        /// </summary>
         public GameObject enemyPf;
         public MON_TYPE typeID;
         public int nStartLv;
         public float fSpawnRate;
     }
 
+    /// <summary>
+    /// Ring buffer of pre-instantiated enemies. Objects are reused in order and never destroyed
+    /// or grown after Make.
+    /// </summary>
     [System.Serializable]
     public class EnemyPool
     {
-
-        /// <summary>
-        /// Ring buffer of pre-instantiated enemies. Objects are reused in order and never destroyed
-        /// or grown after Make.
-        /// </summary>
         public GameObject prefab;
         public MON_TYPE type;
         public int nMaxCount = 4;
@@ -409,12 +408,11 @@ namespace Defines
         public static float ToHalfAdjust(float dValue, int iDigits = 0)
         {
             double f = Math.Pow(10, iDigits);
-            double x = dValue;
 
-            if (x > 0.0)
-                return (float)(Math.Floor(x * f + 0.5) / f);
+            if (dValue > 0.0)
+                return (float)(Math.Floor(dValue * f + 0.5) / f);
             else
-                return (float)(Math.Ceiling(x * f - 0.5) / f);
+                return (float)(Math.Ceiling(dValue * f - 0.5) / f);
         }
         /// <summary>
         /// Double version with the same rounding to iDigits decimals.
