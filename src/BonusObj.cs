@@ -72,21 +72,21 @@ public class BonusObj : MonoBehaviour {
                 Defines.MyProfile.g_manager.PlaySfx(Defines.BONUS_TYPE.STM, vPos);
                 Defines.MyProfile.gSoundManager.PlaySound(12);
                 Defines.MyProfile.g_manager.player.AddStamina(fValue);
-                Defines.MyProfile.g_manager.ShowDN((Vector2)gameObject.transform.position, Localization.Get("StmRecover"), Defines.NotifierType.Type_bounceG, Defines.NotifierCate.Cate_Heal, false);
+                Defines.MyProfile.g_manager.ShowDN(gameObject.transform.position, Localization.Get("StmRecover"), Defines.NotifierType.Type_bounceG, Defines.NotifierCate.Cate_Heal, false);
                 break;
             case Defines.BONUS_TYPE.HP:
 				Defines.MyProfile.g_manager.PlaySfx(Defines.BONUS_TYPE.HP, vPos);
                 Defines.MyProfile.gSoundManager.PlaySound(12);
                 // Negative damage heals. The amount scales with the endless difficulty, for
                 // example fValue 20, fLvValue 5 and nEnemyLv 3 give 35 HP.
-                Defines.MyProfile.g_manager.player.ApplyDmg(-(fValue + ( (float)fLvValue * (float)Defines.MyProfile.nEnemyLv) ), false);
+                Defines.MyProfile.g_manager.player.ApplyDmg(-(fValue + (fLvValue * Defines.MyProfile.nEnemyLv) ), false);
                 break;
             case Defines.BONUS_TYPE.GOLD:
 				Defines.MyProfile.g_manager.PlaySfx(Defines.BONUS_TYPE.GOLD, vPos);
                 Defines.MyProfile.gSoundManager.PlaySound(8);
                 // Gold is fValue plus fLvValue times nEnemyLv, added once and shown as paid.
-                int nExtra = (int)fValue + ((int)fLvValue * Defines.MyProfile.nEnemyLv);
-                Defines.MyProfile.g_manager.ShowDN((Vector2)gameObject.transform.position, (float)Defines.MyProfile.g_manager.AddGold(nExtra), Defines.NotifierType.Type_bounce, Defines.NotifierCate.Cate_Gold, false);
+                int nExtra = (int)fValue + (fLvValue * Defines.MyProfile.nEnemyLv);
+                Defines.MyProfile.g_manager.ShowDN(gameObject.transform.position, Defines.MyProfile.g_manager.AddGold(nExtra), Defines.NotifierType.Type_bounce, Defines.NotifierCate.Cate_Gold, false);
                 break;
                 
         }

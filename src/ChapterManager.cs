@@ -52,7 +52,7 @@ public class ChapterManager : MonoBehaviour {
 			originSky = skySprite.color;
 			// The sky drifts toward endSky in proportion to progress. Chapter 3 of 6 ends halfway
 			// between white and endSky.
-			targetSky = Color.Lerp(Color.white, endSky, (float)(nCurChapter) / (float)listChapter.Count);
+			targetSky = Color.Lerp(Color.white, endSky, (float)nCurChapter / listChapter.Count);
 		}
 	}
 	#endregion
@@ -723,19 +723,19 @@ public class ChapterManager : MonoBehaviour {
 							break;
 						case COMBO_KIND.UpToDown:
 						{
-							float fComboYois = fComboItvY * nLeftMonComboCount;
-							// The start height leaves room for the combo to step down fComboYois
+							float fComboSpan = fComboItvY * nLeftMonComboCount;
+							// The start height leaves room for the combo to step down fComboSpan
 							// in total. With the range -0.6 to 1.7, 5 steps of 0.2 start between
 							// 0.7 and 1.7.
-							fComboY = UnityEngine.Random.Range(fMaxHeightY - (fMaxHeightY-fMinHeightY-fComboYois), fMaxHeightY);
+							fComboY = UnityEngine.Random.Range(fMaxHeightY - (fMaxHeightY-fMinHeightY-fComboSpan), fMaxHeightY);
 						}
 							break;
 						case COMBO_KIND.DownToUp:
 						{
-							float fComboYois = fComboItvY * nLeftMonComboCount;
-							// The mirror case: the start leaves room for fComboYois of upward
+							float fComboSpan = fComboItvY * nLeftMonComboCount;
+							// The mirror case: the start leaves room for fComboSpan of upward
 							// steps. With the same numbers it starts between -0.6 and 0.4.
-							fComboY = UnityEngine.Random.Range(fMinHeightY , fMinHeightY + (fMaxHeightY-fMinHeightY-fComboYois));
+							fComboY = UnityEngine.Random.Range(fMinHeightY , fMinHeightY + (fMaxHeightY-fMinHeightY-fComboSpan));
 						}
 							break;
 						case COMBO_KIND.SameHeight:

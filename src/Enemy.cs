@@ -109,7 +109,7 @@ public class Enemy : MonoBehaviour {
 		if(lvText == null)
 		{
 			UnityEngine.Object prefab = Resources.Load("Prefabs/UI/LvText", typeof(GameObject));
-			GameObject gObj = (GameObject)NGUITools.AddChild(HpPanel, (GameObject)prefab);
+			GameObject gObj = NGUITools.AddChild(HpPanel, (GameObject)prefab);
 			lvText = gObj.GetComponent<UILabel>();
 		}
 		

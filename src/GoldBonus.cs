@@ -132,9 +132,9 @@ public class GoldBonus : MonoBehaviour {
             this.gameObject.rigidbody2D.AddTorque(fTorquePow, ForceMode2D.Impulse);
             this.gameObject.rigidbody2D.gravityScale = 1.0f;
 
-            int nRealGold = (int)((float)nGold * fScale);
+            int nRealGold = (int)(nGold * fScale);
 
-            Defines.MyProfile.g_manager.ShowDN(this.gameObject.transform.position, (float)Defines.MyProfile.g_manager.AddGold(nRealGold), Defines.NotifierType.Type_bounce, Defines.NotifierCate.Cate_Gold, bMuch);
+            Defines.MyProfile.g_manager.ShowDN(this.gameObject.transform.position, Defines.MyProfile.g_manager.AddGold(nRealGold), Defines.NotifierType.Type_bounce, Defines.NotifierCate.Cate_Gold, bMuch);
 
             bVanish = true;
             // Destroy is scheduled for the end of the fade as well.

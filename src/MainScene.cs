@@ -155,8 +155,7 @@ public class MainScene : MonoBehaviour
 		
 		if ( PlayerPrefs.HasKey( "Lang" ) )
 		{
-			string temp = PlayerPrefs.GetString( "Lang" );
-			Localization.language = temp;
+			Localization.language = PlayerPrefs.GetString( "Lang" );
 			
 			if ( Localization.language == "Korean")
 				toggleKor.value = true;
@@ -233,8 +232,7 @@ public class MainScene : MonoBehaviour
 			}
 			else
 			{
-				int nTemp = PlayerPrefs.GetInt("Rated" );
-				if( nTemp <= Defines.MyProfile.g_data.nLastChapter )
+				if( PlayerPrefs.GetInt("Rated" ) <= Defines.MyProfile.g_data.nLastChapter )
 				{
 					Invoke ("OnRatePop", 0.5f);
 				}
@@ -322,7 +320,7 @@ public class MainScene : MonoBehaviour
 		// Letterboxes or pillarboxes the camera to 16:10. On 4:3, scaleHeight is 1.333 / 1.6 =
 		// 0.833, so the viewport height is 0.833 with 0.083 bars top and bottom.
 		float targetAspect = 16.0f / 10.0f;
-		float windowAspect = (float)Screen.width / (float)Screen.height;
+		float windowAspect = (float)Screen.width / Screen.height;
 		float scaleHeight =windowAspect / targetAspect ;         
 		
 		if(scaleHeight < 1.0f)

@@ -107,7 +107,7 @@ public class MyPlayer : MonoBehaviour {
 	private float fNextAttackTime;
 	private float fNextDashTime;
 	private Vector3 vShield = new Vector3();
-    private float vLastShieldY;
+    private float fLastShieldY;
     #endregion
 	private Quaternion initRotation;
 	private Quaternion destRotation;
@@ -154,7 +154,7 @@ public class MyPlayer : MonoBehaviour {
 		attackObj.collider2D.enabled = false;
 		strStackedAni = null;
 		vShield = arm.transform.localPosition;
-		vLastShieldY = arm.transform.localPosition.y;
+		fLastShieldY = arm.transform.localPosition.y;
 		if(!bForcedInput && !Application.isEditor) {
 			bNeverDie = false;
 			fCurAttackDmg = Defines.MyProfile.g_data.fAttackDmg;
@@ -318,7 +318,7 @@ public class MyPlayer : MonoBehaviour {
 			case Defines.BUFF_TYPE.AtkUp:
 				bAtkUpSfx = false;
 				atkUpSfx.SetActive(false);
-				anim.RestoreOriginalBoneColor("Sword");
+				anim.RestoreOriginalBoneColor(Defines.MyProfile.gStrGlobal.strSword);
 				fAttackDmg = fCurAttackDmg;
 				break;
 			case Defines.BUFF_TYPE.BigShield:
@@ -363,7 +363,7 @@ public class MyPlayer : MonoBehaviour {
 		case Defines.BUFF_TYPE.AtkUp:
 			bAtkUpSfx = true;
 			atkUpSfx.SetActive(true);
-			anim.SetBoneColor("Sword", Color.yellow, 0.9f);
+			anim.SetBoneColor(Defines.MyProfile.gStrGlobal.strSword, Color.yellow, 0.9f);
 			fAttackDmg = Defines.MyProfile.ToHalfAdjust(fCurAttackDmg * fValue);
 			strMsg = Localization.Get("MsgAtkUp");
 			break;
@@ -504,17 +504,17 @@ public class MyPlayer : MonoBehaviour {
 	public void SlideShield(float value) {
 		fSliderValue = value;
 		vShield.y = 0.2f + 0.8f * value;
-		float fo = 0f;
+		float fRatio = 0f;
 		if(value > 0.8f) {
 			vShield.y = 1.2f * value;
-			fo = value * 2f - 1f;
-			destRotation = Quaternion.Euler(0f, 0f, 30f * fo);
+			fRatio = value * 2f - 1f;
+			destRotation = Quaternion.Euler(0f, 0f, 30f * fRatio);
 		} else if(value <= 0.8f && value > 0.5f) {
-			fo = value * 2f - 1;
-			destRotation = Quaternion.Euler(0f, 0f, 30f * fo);
+			fRatio = value * 2f - 1;
+			destRotation = Quaternion.Euler(0f, 0f, 30f * fRatio);
 		} else {
-			fo = 1f - value * 2f;
-			destRotation = Quaternion.Euler(0f, 0f, -30f * fo);
+			fRatio = 1f - value * 2f;
+			destRotation = Quaternion.Euler(0f, 0f, -30f * fRatio);
 		}
 		arm.transform.localPosition = vShield;
 		arm.transform.rotation = destRotation;

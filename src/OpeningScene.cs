@@ -36,14 +36,12 @@ public class OpeningScene : MonoBehaviour
         // restored levels.
         if (PlayerPrefs.HasKey("SfxVolume") == true)
         {
-            float vol = PlayerPrefs.GetFloat("SfxVolume");
-            Defines.MyProfile.BgmMgr.ChangeSFXVolume(vol);
+            Defines.MyProfile.BgmMgr.ChangeSFXVolume(PlayerPrefs.GetFloat("SfxVolume"));
         }
 
         if (PlayerPrefs.HasKey("BgmVolume") == true)
         {
-            float vol = PlayerPrefs.GetFloat("BgmVolume");
-            Defines.MyProfile.BgmMgr.ChangeBGMVolume(vol);
+            Defines.MyProfile.BgmMgr.ChangeBGMVolume(PlayerPrefs.GetFloat("BgmVolume"));
         }
 
         this.ciSound.Play();

@@ -364,7 +364,7 @@ public class PlayManager : MonoBehaviour
 
     private void ProcessTouch(Vector2 vHit, int nTouchID)
     {
-        Vector2 vPoint = (Vector2)Defines.MyProfile.g_manager.m_UICam.ViewportToWorldPoint(Defines.MyProfile.g_manager.m_cam.WorldToViewportPoint(vHit));
+        Vector2 vPoint = Defines.MyProfile.g_manager.m_UICam.ViewportToWorldPoint(Defines.MyProfile.g_manager.m_cam.WorldToViewportPoint(vHit));
 
         foreach (BonusObj obj in listBonus)
         {
@@ -401,7 +401,7 @@ public class PlayManager : MonoBehaviour
 
     private void DragEnd(Vector2 vLast, Vector2 vEnd, int nTouchID)
     {
-        Vector2 vPoint = (Vector2)Defines.MyProfile.g_manager.m_UICam.ViewportToWorldPoint(Defines.MyProfile.g_manager.m_cam.WorldToViewportPoint(vEnd));
+        Vector2 vPoint = Defines.MyProfile.g_manager.m_UICam.ViewportToWorldPoint(Defines.MyProfile.g_manager.m_cam.WorldToViewportPoint(vEnd));
     }
 
     public int AddGold(int nAdd)
@@ -519,12 +519,12 @@ public class PlayManager : MonoBehaviour
         {
             // The value bounces between 0 and 0.5. The sprite swaps only near each end, and
             // between those points it keeps its last frame.
-            float aFan = Mathf.PingPong(Time.realtimeSinceStartup, 0.5f);
-            if(aFan > 0.49f)
+            float fPingPong = Mathf.PingPong(Time.realtimeSinceStartup, 0.5f);
+            if(fPingPong > 0.49f)
             {
                 arrowMark.spriteName = "Arrow_001";
             }
-            else if(aFan < 0.09f)
+            else if(fPingPong < 0.09f)
             {
                 arrowMark.spriteName = "Arrow_002";
             }
@@ -539,12 +539,12 @@ public class PlayManager : MonoBehaviour
                     Vector3.Lerp(listAMark[0].position, listAMark[3].position, Mathf.PingPong(Time.realtimeSinceStartup, 1));
             }
 
-            float aFan = Mathf.PingPong(Time.realtimeSinceStartup, 0.5f);
-            if(aFan > 0.49f)
+            float fPingPong = Mathf.PingPong(Time.realtimeSinceStartup, 0.5f);
+            if(fPingPong > 0.49f)
             {
                 pointMark.spriteName = "Point_001";
             }
-            else if(aFan < 0.09f)
+            else if(fPingPong < 0.09f)
             {
                 pointMark.spriteName = "Point_002";
             }
@@ -735,7 +735,7 @@ public class PlayManager : MonoBehaviour
         // is 0.9 with x at 0.05 (pillarbox). A 4:3 screen gives 1.333 / 1.6 = 0.833 for the
         // height, with y at about 0.083 (letterbox).
         float desiredRatio = 1.6f; // the aspect ratio could be different for your purpose
-        float windowaspect = (float)Screen.width / (float)Screen.height;
+        float windowaspect = (float)Screen.width / Screen.height;
         float scaleheight = windowaspect / desiredRatio;
 
         if (scaleheight < 1.0f)
