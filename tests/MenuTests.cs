@@ -1,4 +1,4 @@
-// Scene 1, the menu, played through the host (J2-J6, J9, J10), and the rules its numbers rest on.
+// Scene 1, the menu, played through the host, and the rules its numbers rest on.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,7 +25,7 @@ public class MenuTests : GameTest
 	static float Alpha(string strName) { return GameObject.Find(strName).GetComponent<UIWidget>().alpha; }
 
 	[Fact]
-	public void J2_FreshMenuOpensThenHintsCycleAndBackQuits()
+	public void FreshMenuOpensThenHintsCycleAndBackQuits()
 	{
 		UnityEngine.Random.seed = 3;
 		Host.Start(1);
@@ -52,7 +52,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J2_SavedProfileShowsItsGoldPointsProgressAndContinue()
+	public void SavedProfileShowsItsGoldPointsProgressAndContinue()
 	{
 		SaveProfile(d => { d.nGold = 1234; d.nBonusPoint = 2; d.nLastChapter = 4; d.fProgress = 37.5f; });
 		Host.Start(1);
@@ -63,7 +63,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J3_UpgradeSpendsGoldSavesReddensTooDearAndShowsMax()
+	public void UpgradeSpendsGoldSavesReddensTooDearAndShowsMax()
 	{
 		SaveProfile(d => { d.nGold = 2050; d.nDmgLv = 4; });
 		Host.Start(1);
@@ -83,7 +83,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J4_PerkCostsAPointAndIsDisabledWhenOwnedOrWithNoPoints()
+	public void PerkCostsAPointAndIsDisabledWhenOwnedOrWithNoPoints()
 	{
 		SaveProfile(d => d.nBonusPoint = 1);
 		Host.Start(1);
@@ -107,7 +107,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J5_OptionsChangeVolumesLanguageUiAndTutorialAndAreKept()
+	public void OptionsChangeVolumesLanguageUiAndTutorialAndAreKept()
 	{
 		Host.Start(1);
 		Run("click Option", "slide SfxSlider 0.3", "slide BgmSlider 0.2", "toggle toggleKor", "toggle toggleOff", "click Tutorial");
@@ -131,7 +131,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J6_PlayAndContinueSetBoughtStatsAndLoadTheStageAfterTheFade()
+	public void PlayAndContinueSetBoughtStatsAndLoadTheStageAfterTheFade()
 	{
 		SaveProfile(d => { d.nDmgLv = 2; d.nHpLv = 1; d.nGoldLv = 3; d.nCriLv = 4; d.nLastChapter = 5; });
 		Host.Start(1);
@@ -151,7 +151,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J9_BuyPopupOpensTheStorePageOrCloses()
+	public void BuyPopupOpensTheStorePageOrCloses()
 	{
 		Host.Start(1);
 		Run("click BuyButton");
@@ -166,7 +166,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J10_CreditShowsDevLineThenTheHintsGoOn()
+	public void CreditShowsDevLineThenTheHintsGoOn()
 	{
 		Host.Start(1);
 		Run("wait 2", "click Credit");

@@ -4,7 +4,7 @@ using Xunit;
 public class OpeningTests : GameTest
 {
 	[Fact]
-	public void J1_LogoFadesInHoldsFadesOutThenMenu()
+	public void LogoFadesInHoldsFadesOutThenMenu()
 	{
 		PlayerPrefs.SetFloat("SfxVolume", 0.3f);
 		Host.Start(0);
@@ -19,7 +19,7 @@ public class OpeningTests : GameTest
 	}
 
 	[Fact]
-	public void J1_GradeMarkOnlyInNaverEdition()
+	public void GradeMarkOnlyInNaverEdition()
 	{
 		Defines.MyProfile.bNaver = true;
 		Host.Start(0);

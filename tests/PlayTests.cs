@@ -1,4 +1,4 @@
-// The player's side of the stage (J15-J19, J21-J24) played through the host's scene 2, and the
+// The player's side of the stage played through the host's scene 2, and the
 // rules those jobs rest on. The player taps, holds, drags and waits; where a job needs a thing the
 // chapters bring only now and then, the test brings it in as the chapters do (an enemy from its
 // pool, a projectile or an item from the stage's prefabs), in front of the hero.
@@ -36,7 +36,7 @@ public class PlayTests : GameTest
 	static int Count(string s, string strPart) { return Regex.Matches(s, Regex.Escape(strPart)).Count; }
 
 	[Fact]
-	public void J15_DragMovesTheShieldThatBlocksEverythingForStaminaAndTilts()
+	public void DragMovesTheShieldThatBlocksEverythingForStaminaAndTilts()
 	{
 		MyProfile.g_data.bBonusDR = true;
 		StartStage(0);
@@ -92,7 +92,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J16_AimedTapsHitDoubleTapDashesAndAKillDropsGold()
+	public void AimedTapsHitDoubleTapDashesAndAKillDropsGold()
 	{
 		StartStage(0);
 		Run("press Stop", "wait 0.3");	// held: the hero stands and fights
@@ -154,7 +154,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J17_FullGaugeBringsTheSuperDashFastUnhurtDeadlyWithWarnings()
+	public void FullGaugeBringsTheSuperDashFastUnhurtDeadlyWithWarnings()
 	{
 		MyProfile.g_data.fMaxHp = 100000;
 		StartStage(4, 5);
@@ -182,7 +182,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J18_TouchedItemsPayShieldTakesBuffsThatWearOff()
+	public void TouchedItemsPayShieldTakesBuffsThatWearOff()
 	{
 		MyProfile.g_data.fMaxHp = 100000;
 		StartStage(0, 3);
@@ -241,7 +241,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J19_HitsHurtAndFlashThenLoseSavesAndTheAdLeadsToTheMenu()
+	public void HitsHurtAndFlashThenLoseSavesAndTheAdLeadsToTheMenu()
 	{
 		MyProfile.g_data.fMaxHp = 30;
 		StartStage(1);
@@ -286,7 +286,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J21_PastTheLastChapterClearWinPopupOrEndingThenResetAndMenu()
+	public void PastTheLastChapterClearWinPopupOrEndingThenResetAndMenu()
 	{
 		foreach (int nCleared in new[] { 0, 3 })
 		{
@@ -318,7 +318,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J22_BackKeyOrMenuPausesCloseResumesQuitSavesTheChapter()
+	public void BackKeyOrMenuPausesCloseResumesQuitSavesTheChapter()
 	{
 		StartStage(3);
 		Run("wait 0.5", "key Escape");
@@ -341,7 +341,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J23_FreshProfileGetsTutorialsThatPauseSwitchedOffNoChapterOnes()
+	public void FreshProfileGetsTutorialsThatPauseSwitchedOffNoChapterOnes()
 	{
 		StartStage(0, 1, false);
 		Assert.True(Until(() => Pm.talkBox.activeSelf, 2));
@@ -379,7 +379,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J24_JumpAgainAfterLandingHoldStopDashSwordComboAndThePet()
+	public void JumpAgainAfterLandingHoldStopDashSwordComboAndThePet()
 	{
 		StartStage(0);
 		Run("wait 0.2", "click Jump", "wait 0.3");

@@ -1,4 +1,4 @@
-// The menu's jobs that run through the Play Games, analytics and store stand-ins (J7, J8, J11).
+// The menu's jobs that run through the Play Games, analytics and store stand-ins.
 using System.Collections.Generic;
 using GooglePlayGames;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 public class ServiceTests : GameTest
 {
 	[Fact]
-	public void J7_CompetitiveModeStartsWithFixedStatsOnlyWhenSignedIn()
+	public void CompetitiveModeStartsWithFixedStatsOnlyWhenSignedIn()
 	{
 		MenuTests.SaveProfile(d => { d.nDmgLv = 5; d.nHpLv = 5; d.nGoldLv = 5; d.nCriLv = 5; });
 		Host.Start(1);
@@ -32,7 +32,7 @@ public class ServiceTests : GameTest
 	}
 
 	[Fact]
-	public void J7_ScoreBackInTheMenuIsReportedShownAndCleared()
+	public void ScoreBackInTheMenuIsReportedShownAndCleared()
 	{
 		MenuTests.SaveProfile(d => d.nHighScore = 300);
 		Defines.MyProfile.nScore = 500;
@@ -52,7 +52,7 @@ public class ServiceTests : GameTest
 	}
 
 	[Fact]
-	public void J8_RatingPopupOpensAtTheThresholdAndNoMovesIt()
+	public void RatingPopupOpensAtTheThresholdAndNoMovesIt()
 	{
 		MenuTests.SaveProfile(d => d.nLastChapter = 5);
 		PlayerPrefs.SetInt("Rated", 3);
@@ -68,7 +68,7 @@ public class ServiceTests : GameTest
 	}
 
 	[Fact]
-	public void J8_RatingYesPaysAtLeast1000SavesOpensStoreHidesRateAndUnlocksA1()
+	public void RatingYesPaysAtLeast1000SavesOpensStoreHidesRateAndUnlocksA1()
 	{
 		MenuTests.SaveProfile(d => { d.nGold = 10; d.nLastChapter = 2; });
 		Host.Start(1);
@@ -88,7 +88,7 @@ public class ServiceTests : GameTest
 	}
 
 	[Fact]
-	public void J11_AchievementAndRankScreensNeedSignIn()
+	public void AchievementAndRankScreensNeedSignIn()
 	{
 		Host.Start(1);
 		Assert.Contains("achievements: none", Run("click ShowA"));
@@ -102,7 +102,7 @@ public class ServiceTests : GameTest
 	}
 
 	[Fact]
-	public void J11_FirstClearUnlocksA4AndThirdA5EachOnce()
+	public void FirstClearUnlocksA4AndThirdA5EachOnce()
 	{
 		MenuTests.SaveProfile(d => d.nClearCount = 1);
 		Host.Start(1);

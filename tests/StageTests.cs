@@ -1,5 +1,5 @@
-// Scene 2, the stage, played through the host: the run (J12), spawning from the chapter tables (J13),
-// the enemies' attacks (J14), bonus time and the next chapter (J20); then the rules spawning rests on.
+// Scene 2, the stage, played through the host: the run, spawning from the chapter tables, the
+// enemies' attacks, bonus time and the next chapter; then the rules spawning rests on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,7 +21,7 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void J12_HeroRunsCameraFollowsGroundLeapfrogsAndTheHudShowsTheRun()
+	public void HeroRunsCameraFollowsGroundLeapfrogsAndTheHudShowsTheRun()
 	{
 		StartStage(3);
 		Run("wait 0.1");
@@ -54,7 +54,7 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void J13_ChaptersNewMonsterComesFirstAtItsHeightWithItsBarAndLabel()
+	public void ChaptersNewMonsterComesFirstAtItsHeightWithItsBarAndLabel()
 	{
 		StartStage(5);
 		// Chapter 5's new monster, the flying fighter, comes first, 24 ahead, at a flying height.
@@ -80,7 +80,7 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void J13_PicksKeepTheirHeightsAndArmourTrapsLieAtTheEnemyPointBombsCountDown()
+	public void PicksKeepTheirHeightsAndArmourTrapsLieAtTheEnemyPointBombsCountDown()
 	{
 		MyProfile.g_data.fMaxHp = 3000;	// a hero upgraded enough to see chapters 6 to 8 through
 		StartStage(6, 3);
@@ -113,7 +113,7 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void J14_MeleeEnemyAimsSwingsAndLeavesAfterItsAttack()
+	public void MeleeEnemyAimsSwingsAndLeavesAfterItsAttack()
 	{
 		StartStage(2);
 		// The heavy soldier (chapter 2's new monster) aims once the hero is within 5; the hero stops there.
@@ -137,7 +137,7 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void J14_DasherChargesArcherShootsFlyerFiresOncePastShieldSoldierHolds()
+	public void DasherChargesArcherShootsFlyerFiresOncePastShieldSoldierHolds()
 	{
 		// Chapter 3 begins with the dash enemy: with a warning it charges, weapon out.
 		StartStage(3);
@@ -179,7 +179,7 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void J20_BonusTimeAtTheChaptersEndThenTheNextChapterAndItsAchievement()
+	public void BonusTimeAtTheChaptersEndThenTheNextChapterAndItsAchievement()
 	{
 		GooglePlayGames.PlayGamesPlatform.Instance.Authenticate(null);
 		MyProfile.g_data.fMaxHp = 3000;
